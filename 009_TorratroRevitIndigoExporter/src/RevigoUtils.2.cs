@@ -26,7 +26,7 @@ namespace Torratro.Revit.IndigoExporter
 		/// </summary>
 		internal static void HandleUIEvents()
 		{
-			Forms.Application.DoEvents();
+			System.Windows.Forms.Application.DoEvents();
 		}
         #endregion
 
@@ -58,7 +58,7 @@ namespace Torratro.Revit.IndigoExporter
         {
             // The install folder is read from the current user's hive, so an install made for
             // another user is not found.
-            RegistryKey revigoRegKey = Registry.CurrentUser.OpenSubKey(@"Software\TaltaRo\Revigo");
+            RegistryKey revigoRegKey = Registry.CurrentUser.OpenSubKey(@"Software\Torratro Technologies\Revigo");
             string installDir = "";
             if (revigoRegKey != null)
             {

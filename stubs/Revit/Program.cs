@@ -59,8 +59,14 @@ namespace Revit
 			var uiDocument = new UIDocument(document);
 			var uiApplication = new UIApplication(uiDocument);
 			Result result = Click(button, uiApplication, driver);
-			document.Save();
-			Console.WriteLine("Model saved");
+			// Commands run in an automatic transaction: only a Succeeded result keeps their changes.
+			if (result == Result.Succeeded)
+			{
+				document.Save();
+				Console.WriteLine("Model saved");
+			}
+			else
+				Console.WriteLine("Model not changed");
 			return result == Result.Failed ? 1 : 0;
 		}
 

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 
 namespace Autodesk.Revit.DB
 {
-	public class ElementSet : List<Element>
+	public partial class ElementSet : List<Element>
 	{
 		public void Insert(Element element) { Add(element); }
 		public int Size { get { return Count; } }
 		public bool IsEmpty { get { return Count == 0; } }
 	}
 
-	public class CategorySet : List<Category>
+	public partial class CategorySet : List<Category>
 	{
 	}
 

@@ -97,17 +97,41 @@ namespace Autodesk.Revit.UI
 	{
 		public UIApplication(UIDocument activeUIDocument) { ActiveUIDocument = activeUIDocument; }
 		public UIDocument ActiveUIDocument { get; private set; }
+		public Autodesk.Revit.ApplicationServices.Application Application { get; } = new Autodesk.Revit.ApplicationServices.Application();
 	}
 
 	public class UIDocument
 	{
-		public UIDocument(Document document) { Document = document; }
+		public UIDocument(Document document) { Document = document; Selection = new Selection.Selection(document); }
 		public Document Document { get; private set; }
+		public Selection.Selection Selection { get; private set; }
 	}
 
 	public class ExternalCommandData
 	{
 		public ExternalCommandData(UIApplication application) { Application = application; }
 		public UIApplication Application { get; private set; }
+	}
+}
+
+namespace Autodesk.Revit.UI.Selection
+{
+	public class Selection
+	{
+		readonly Document document;
+		internal Selection(Document document) { this.document = document; }
+
+		public ICollection<ElementId> GetElementIds() { return new List<ElementId>(document.Selection); }
+
+		public ElementSet Elements
+		{
+			get
+			{
+				var set = new ElementSet();
+				foreach (ElementId id in document.Selection)
+					set.Insert(document.GetElement(id));
+				return set;
+			}
+		}
 	}
 }

@@ -22,6 +22,17 @@ namespace Revigo.Tests
 			return Directory.GetFiles(Path.Combine(Root, "bin", "Revigo"), number + "_*.dll")[0];
 		}
 
+		/// <summary>A copy of the sample model in a new folder, which is also the run's TEMP.</summary>
+		public static string Model(string edit = null)
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "revigo-test-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(dir);
+			string model = Path.Combine(dir, "house.xml");
+			string text = File.ReadAllText(Path.Combine(Root, "samples", "house.xml"));
+			File.WriteAllText(model, edit == null ? text : System.Text.RegularExpressions.Regex.Replace(text, edit, ""));
+			return model;
+		}
+
 		public static string Revit(params string[] args)
 		{
 			var info = new ProcessStartInfo(Path.Combine(Root, "revit"), string.Join(" ", Array.ConvertAll(args, a => "\"" + a.Replace("\"", "\\\"") + "\"")))
@@ -31,6 +42,9 @@ namespace Revigo.Tests
 				RedirectStandardError = true,
 				WorkingDirectory = Root,
 			};
+			string model = Array.Find(args, a => a.EndsWith(".xml") && Path.IsPathRooted(a));
+			if (model != null)
+				info.EnvironmentVariables["TEMP"] = Path.GetDirectoryName(model);
 			using (Process process = Process.Start(info))
 			{
 				string output = process.StandardOutput.ReadToEnd();

@@ -128,10 +128,10 @@ namespace Torratro.Revit.IndigoExporter.Forms
             string[] indigoMeasuredMetalDataFiles = System.IO.Directory.GetFiles(indigoPath + "\\nkdata\\", "*.nk", System.IO.SearchOption.TopDirectoryOnly);
 			foreach (string file in indigoMeasuredMetalDataFiles)
 			{
-				// Only the part after the last backslash is kept, lower-cased:
+				// Only the part after the last backslash (or slash, as Mono lists files) is kept, lower-cased:
 				// "...\nkdata\Gold.nk" becomes "gold.nk". LoadCurrentMaterial selects NkName
 				// against these lower-case entries.
-				var subStrIndex = file.LastIndexOf("\\");
+				var subStrIndex = file.LastIndexOfAny(new[] { '\\', '/' });
 				//We just want the file name WITHOUT the directory, so we chop the string accordingly
 				string filename = file.Substring(subStrIndex + 1); 
 				cbxNk.Items.Add(filename.ToLower());

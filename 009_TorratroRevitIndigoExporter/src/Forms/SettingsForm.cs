@@ -165,7 +165,7 @@ namespace Torratro.Revit.IndigoExporter.Forms
 			string[] files = Directory.GetFiles(InstallPath + @"\data\camera_response_functions\", "*.txt", SearchOption.TopDirectoryOnly);
 			foreach (string file in files)
 			{
-				string trimmedFile = file.Substring(file.LastIndexOf(@"\") + 1);
+				string trimmedFile = file.Substring(file.LastIndexOfAny(new[] { '\\', '/' }) + 1);
 				// Filter out the file containing the source of the CRFs from the list
 				if (trimmedFile != "source.txt")
 				{

@@ -463,4 +463,73 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 			return xmlString;
 		}
 	}
+
+	public class GlossyTransMaterial : IndigoMaterial
+	{
+		public int layer;
+
+		public string name;
+
+		public IndigoMedium medium;
+
+		public WavelengthIndependent exponent;
+		public WavelengthIndependent bump;
+		public WavelengthIndependent disp;
+		public WavelengthDependent base_emission;
+		public WavelengthDependent emission;
+
+		public List<IndigoTexture> textures;
+
+		public GlossyTransMaterial(string name_)
+		{
+			name = name_;
+			layer = 0;
+			medium = null;
+			exponent = null;
+			bump = null;
+			disp = null;
+			base_emission = null;
+			emission = null;
+			textures = new List<IndigoTexture>();
+		}
+
+		public IndigoMaterialType GetMatType()
+		{
+			return IndigoMaterialType.GlossyTransMaterial;
+		}
+
+		//The medium comes first; the material names it as its inside.
+		public string XML()
+		{
+			string xmlString = this.medium.XML();
+
+			xmlString += "<material>\n";
+			xmlString += "\t<name>" + MaterialExportHelpers.convertMaterialName(name) + "</name>\n";
+			xmlString += "\t<glossy_transparent>\n";
+
+			foreach (IndigoTexture tex in textures)
+			{
+				xmlString += tex.XML();
+			}
+
+			xmlString += "\t\t<exponent>\n" + exponent.XML() + "\t\t</exponent>\n";
+			xmlString += "\t\t<internal_medium_name>" + this.medium.name + "</internal_medium_name>\n";
+
+			if (bump != null)
+				xmlString += "\t\t<bump>\n" + bump.XML() + "\t\t</bump>\n";
+			if (disp != null)
+				xmlString += "\t\t<displacement>\n" + disp.XML() + "\t\t</displacement>\n";
+
+			if (base_emission != null)
+				xmlString += "\t\t<base_emission>\n" + base_emission.XML() + "\t\t</base_emission>\n";
+			if (emission != null)
+				xmlString += "\t\t<emission>\n" + emission.XML() + "\t\t</emission>\n";
+
+			xmlString += "\t\t<layer>" + layer.ToString() + "</layer>\n";
+			xmlString += "\t</glossy_transparent>\n";
+			xmlString += "</material>\n";
+
+			return xmlString;
+		}
+	}
 }
