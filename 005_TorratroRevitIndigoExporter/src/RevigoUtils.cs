@@ -110,9 +110,15 @@ namespace Torratro.Revit.IndigoExporter
         /// Directory.Exists("") is false, so that case throws just like a value that names a folder
         /// that does not exist.
         /// </summary>
+        /// <summary>The RevigoFiles folder of the install, ending in a backslash.</summary>
+        public static string GetRevigoFilesPath()
+        {
+            return Torratro.Revit.IndigoExporter.Utils.DirectoryUtils.GetRevigoResourcesDirectory() + "\\";
+        }
+
         public static string GetIndigoPath()
         {
-            RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(@"Software\Torratro Technologies\Indigo Renderer");
+            RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(@"Software\TaltaRo\Indigo Renderer");
             string indigoPath = "";
             if (registryKey != null)
                 indigoPath = registryKey.GetValue("InstallDirectory", "").ToString();
@@ -131,7 +137,7 @@ namespace Torratro.Revit.IndigoExporter
         /// </summary>
         public static void CheckIndigoVersion(int major, int minor)
         {
-            RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(@"Software\Torratro Technologies\Indigo Renderer");
+            RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(@"Software\TaltaRo\Indigo Renderer");
             string indigoVersion = "";
             if (registryKey != null)
                 indigoVersion = registryKey.GetValue("InstalledVersion", "").ToString();
@@ -339,7 +345,7 @@ namespace Torratro.Revit.IndigoExporter
                 return false;
             }
 
-            Binding bind;
+            Autodesk.Revit.DB.Binding bind;
             try
             {
                 bind = null;

@@ -63,7 +63,7 @@ namespace Autodesk.Revit.DB
 			foreach (XElement m in root.Elements("materials").Elements("material"))
 			{
 				byte[] rgb = ((string)m.Attribute("color") ?? "128 128 128").Split(' ').Select(byte.Parse).ToArray();
-				var appearance = new AssetProperties { LibraryName = (string)m.Attribute("library") ?? "", Title = (string)m.Attribute("name") };
+				var appearance = new Asset { LibraryName = (string)m.Attribute("library") ?? "", Title = (string)m.Attribute("name") };
 				foreach (XAttribute a in m.Attributes().Where(a => a.Name.LocalName.StartsWith("asset-")))
 				{
 					double number;
@@ -163,6 +163,31 @@ namespace Autodesk.Revit.DB
 		}
 
 		public bool Export(string folder, string name, ViewSet views, FBXExportOptions options) { return false; }
+
+		/// <summary>The model's one location: project north is true north.</summary>
+		public ProjectLocation ActiveProjectLocation { get { return new ProjectLocation(); } }
+	}
+
+	public class ProjectLocation : Element
+	{
+		public ProjectPosition get_ProjectPosition(XYZ point) { return new ProjectPosition(); }
+	}
+
+	public class ProjectPosition
+	{
+		public double Angle { get { return 0; } }
+	}
+
+	public static class ElementTransformUtils
+	{
+		/// <summary>Copies a 3D view (the one element the exporters copy) under a new id.</summary>
+		public static ICollection<ElementId> CopyElement(Document document, ElementId elementId, XYZ translation)
+		{
+			var view = (View3D)document.GetElement(elementId);
+			var copy = new View3D { Id = new ElementId(document.elements.Max(e => e.Id.IntegerValue) + 1), Name = view.Name + " Copy 1", Category = view.Category, Document = document, IsPerspective = view.IsPerspective, EyePosition = view.EyePosition, ViewDirection = view.ViewDirection, UpDirection = view.UpDirection, Origin = view.Origin, Outline = view.Outline, SectionBox = view.SectionBox, SunAndShadowSettings = view.SunAndShadowSettings };
+			document.elements.Add(copy);
+			return new List<ElementId> { copy.Id };
+		}
 	}
 
 	public class ProjectInfo : Element { }

@@ -33,6 +33,7 @@ namespace Autodesk.Revit.DB
 		OST_LightingFixtures = -2001120,
 		OST_ProjectInformation = -2003101,
 		OST_Views = -2000279,
+		OST_StackedWalls = -2000013,
 	}
 
 	public enum BuiltInParameter
@@ -46,6 +47,9 @@ namespace Autodesk.Revit.DB
 		LIGHT_LENS_COLOR = -1103,
 		FAM_LIGHTING_FIXTURE_FILE_NAME = -1104,
 		LIGHT_SOURCE_DEFINITION = -1105,
+		LIGHT_TEXTURE_COLOR = -1106,
+		LIGHT_IES_FILE = -1107,
+		LIGHT_IES_DATA = -1108,
 	}
 
 	public enum StorageType { None, Integer, Double, String, ElementId }
@@ -222,7 +226,7 @@ namespace Autodesk.Revit.DB
 		public int Transparency { get; internal set; }
 		public int Shininess { get; internal set; }
 		public int Smoothness { get; internal set; }
-		public AssetProperties RenderAppearance { get; internal set; }
+		public Asset RenderAppearance { get; internal set; }
 	}
 
 	public class View : Element
@@ -319,7 +323,9 @@ namespace Autodesk.Revit.DB
 	public class Categories : IEnumerable
 	{
 		internal readonly List<Category> list = new List<Category>();
+		[System.Runtime.CompilerServices.IndexerName("Entry")]
 		public Category this[BuiltInCategory category] { get { return list.FirstOrDefault(c => c.Id.IntegerValue == (int)category); } }
+		public Category get_Item(BuiltInCategory category) { return this[category]; }
 		public CategoryNameMapIterator ForwardIterator() { return new CategoryNameMapIterator(list); }
 		public IEnumerator GetEnumerator() { return list.GetEnumerator(); }
 	}

@@ -85,10 +85,11 @@ namespace Autodesk.Revit.DB
 	public class DoubleArray : List<double>
 	{
 		public double get_Item(int index) { return this[index]; }
+		public void Append(ref double value) { Add(value); }
 		public int Size { get { return Count; } }
 	}
 
-	public enum Visibility { Visible, Invisible, Unknown }
+	public enum Visibility { Visible, Invisible, Unknown, NotVisible }
 
 	public class Options
 	{

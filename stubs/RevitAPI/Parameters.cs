@@ -10,6 +10,8 @@ namespace Autodesk.Revit.DB
 {
 	public enum ParameterType { Invalid, Text, Integer, Number, Length, YesNo, Material }
 
+	public enum DisplayUnitType { DUT_UNDEFINED, DUT_METERS, DUT_CENTIMETERS, DUT_MILLIMETERS, DUT_DECIMAL_FEET, DUT_DECIMAL_INCHES }
+
 	public abstract class Definition
 	{
 		public string Name { get; protected set; }
@@ -60,7 +62,9 @@ namespace Autodesk.Revit.DB
 		readonly DefinitionFile file;
 		internal readonly List<DefinitionGroup> list = new List<DefinitionGroup>();
 		internal DefinitionGroups(DefinitionFile file) { this.file = file; }
+		[System.Runtime.CompilerServices.IndexerName("Entry")]
 		public DefinitionGroup this[string name] { get { return list.FirstOrDefault(g => g.Name == name); } }
+		public DefinitionGroup get_Item(string name) { return this[name]; }
 		internal DefinitionGroup Add(string name) { var group = new DefinitionGroup(file, name); list.Add(group); return group; }
 		public DefinitionGroup Create(string name) { DefinitionGroup group = Add(name); file.Save(); return group; }
 		public IEnumerator<DefinitionGroup> GetEnumerator() { return list.GetEnumerator(); }
@@ -80,7 +84,9 @@ namespace Autodesk.Revit.DB
 		readonly DefinitionGroup group;
 		internal readonly List<ExternalDefinition> list = new List<ExternalDefinition>();
 		internal Definitions(DefinitionFile file, DefinitionGroup group) { this.file = file; this.group = group; }
+		[System.Runtime.CompilerServices.IndexerName("Entry")]
 		public Definition this[string name] { get { return list.FirstOrDefault(d => d.Name == name); } }
+		public Definition get_Item(string name) { return this[name]; }
 		public Definition Create(string name, ParameterType type, bool visible)
 		{
 			var definition = new ExternalDefinition(name, Guid.NewGuid(), type) { OwnerGroup = group };
@@ -163,7 +169,7 @@ namespace Autodesk.Revit.Creation
 
 namespace Autodesk.Revit.Utility
 {
-	public enum AssetPropertyType { APT_Unknown, APT_Boolean, APT_Integer, APT_Double, APT_Float, APT_String, APT_DoubleArray4d }
+	public enum AssetPropertyType { APT_Unknown, APT_Boolean, APT_Enumerated, APT_Integer, APT_Double, APT_Float, APT_Distance, APT_String, APT_DoubleArray2d, APT_DoubleArray3d, APT_DoubleArray4d, APT_Double44, APT_Asset, APT_APPEARANCE }
 
 	public class AssetProperty
 	{
@@ -191,6 +197,31 @@ namespace Autodesk.Revit.Utility
 		public DoubleArray Value { get; internal set; }
 	}
 
+	public class AssetPropertyDoubleArray3d : AssetProperty
+	{
+		public DoubleArray Value { get; internal set; }
+	}
+
+	public class AssetPropertyBoolean : AssetProperty
+	{
+		public bool Value { get; internal set; }
+	}
+
+	public class AssetPropertyInteger : AssetProperty
+	{
+		public int Value { get; internal set; }
+	}
+
+	public class AssetPropertyEnum : AssetProperty
+	{
+		public int Value { get; internal set; }
+	}
+
+	public class AssetPropertyDistance : AssetPropertyDouble
+	{
+		public DisplayUnitType DisplayUnitType { get; internal set; }
+	}
+
 	/// <summary>A material's render appearance: named values from the model file.</summary>
 	public class AssetProperties : AssetProperty
 	{
@@ -201,4 +232,13 @@ namespace Autodesk.Revit.Utility
 		public AssetProperty this[int index] { get { return properties[index]; } }
 		public AssetProperty this[string name] { get { return properties.FirstOrDefault(p => p.Name == name); } }
 	}
+
+	/// <summary>The render appearance asset of a material (its class in later API versions).</summary>
+	public class Asset : AssetProperties { }
+}
+
+namespace Autodesk.Revit.Exceptions
+{
+	/// <summary>Base of the exceptions the API throws.</summary>
+	public class ApplicationException : System.ApplicationException { }
 }

@@ -25,7 +25,7 @@ namespace Revigo.Tests
 			Assert.Contains("8 triangles", output);
 			Assert.Contains("material Glass: specular", output);
 			Assert.Contains("material Metal - Chrome: phong", output);
-			Assert.Contains("camera thin-lens-perspective at 7.62 -6.096 4.572", output);
+			Assert.Contains("camera orthographic at 7.62 -6.096 4.572", output);
 			Assert.Contains("light: sun and sky", output);
 			Assert.Contains("tonemapping reinhard", output);
 			Assert.Contains("settings ", output);

@@ -14,5 +14,21 @@ namespace Torratro.Revit.IndigoExporter.Utils
 		{
 			return Math.Abs(a - b) <= epsilon * Math.Max(1f, Math.Max(Math.Abs(a), Math.Abs(b)));
 		}
+
+		/// <summary>a at t = 0, b at t = 1.</summary>
+		public static double Lerp(double a, double b, double t)
+		{
+			return a + (b - a) * t;
+		}
+
+		public static double RadToDeg(double radians)
+		{
+			return radians * 180.0 / Math.PI;
+		}
+
+		public static double DegToRad(double degrees)
+		{
+			return degrees * Math.PI / 180.0;
+		}
 	}
 }

@@ -395,7 +395,7 @@ namespace Torratro.Revit.IndigoExporter.Forms
 			// 1.78 is wider, so the width stays at 1755 and the height becomes about 987.
 			double desiredAspectRatio = desiredImageWidth / desiredImageHeight;
 
-			LogFile log = LogFileSingleton.Instance;
+			var log = LogFileSingleton.Instance;
 
 			// If aspectRatio > desiredAspectRatio,
 			// keep width and change height to match aspect ratio
