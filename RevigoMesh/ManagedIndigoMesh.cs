@@ -7,13 +7,23 @@ using System.Text;
 
 namespace RevigoMeshExport
 {
-	public class ManagedIndigoMesh
+	/// <summary>A mesh the exporters write: this one and the exporters' own.</summary>
+	public interface IMesh
+	{
+		int triangleCount();
+		void writeToFile();
+		void writeMeshXMLElement(TextWriter tw);
+	}
+
+	public class ManagedIndigoMesh : IMesh
 	{
 		private const uint MagicNumber = 5456751;
 		private const uint FormatVersion = 1;
 
 		public string mPath;
 		public string mName;
+		/// <summary>The scene node id of the mesh element, where the exporter gives it one.</summary>
+		public uint? UniqueID;
 
 		private readonly List<string> usedMaterials = new List<string>();
 		private readonly List<float> positions = new List<float>();
@@ -39,6 +49,12 @@ namespace RevigoMeshExport
 				return index;
 			usedMaterials.Add(name);
 			return usedMaterials.Count - 1;
+		}
+
+		/// <summary>A material named by its scene node id.</summary>
+		public int addUsedMaterial(uint materialUid)
+		{
+			return addUsedMaterial(materialUid.ToString());
 		}
 
 		/// <summary>
@@ -135,6 +151,8 @@ namespace RevigoMeshExport
 		public void writeMeshXMLElement(TextWriter tw)
 		{
 			tw.WriteLine("\t<mesh>");
+			if (UniqueID.HasValue)
+				tw.WriteLine("\t\t<uid>" + UniqueID + "</uid>");
 			tw.WriteLine("\t\t<name>" + mName + "</name>");
 			tw.WriteLine("\t\t<normal_smoothing>false</normal_smoothing>");
 			tw.WriteLine("\t\t<external><path>" + mPath + "</path></external>");

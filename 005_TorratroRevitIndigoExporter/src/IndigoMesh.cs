@@ -61,7 +61,7 @@ namespace Torratro.Revit.IndigoExporter
     /// The caller fills the public lists and then calls writeToFile for the binary geometry and
     /// writeMeshXMLElement for the scene reference.
     /// </summary>
-    class IndigoMesh : IHasSceneNodeUID
+    class IndigoMesh : IHasSceneNodeUID, RevigoMeshExport.IMesh
     {
         private const uint MAGIC_NUMBER = 5456751;
         private const uint FORMAT_VERSION = 1;
@@ -236,6 +236,11 @@ namespace Torratro.Revit.IndigoExporter
         /// Writes the scene &lt;mesh&gt; element, which references the binary file by mPath instead
         /// of embedding geometry. The trailing integers grow by one with each nesting level.
         /// </summary>
+        public int triangleCount()
+        {
+            return triangles.Count;
+        }
+
         public void writeMeshXMLElement(TextWriter tw)
         {
             IndigoXMLwriter.writeOpenElement(tw, "mesh", 1);

@@ -4,3 +4,4 @@ namespace Torratro.Revit.IndigoExporter.Exceptions { }
 namespace Torratro.Revit.IndigoExporter.Mesher { }
 namespace Torratro.Revit.IndigoExporter.Config.Xml { }
 namespace Torratro.Revit.IndigoExporter.Types { }
+namespace Torratro.Revit.IndigoExporter.Panels { }

@@ -36,11 +36,11 @@ namespace Torratro.Revit.IndigoExporter
 
 		public void writeXMLElement(System.IO.TextWriter tw)
 		{
-			NewExport.IndigoXMLwriter.writeOpenElement(tw, "sphere", 1);
-			NewExport.IndigoXMLwriter.writeScalar(tw, "radius", radius, 2);
-			NewExport.IndigoXMLwriter.writeVec3f(tw, "center", center, 2);
-			NewExport.IndigoXMLwriter.writeString(tw, "material_uid", materialUID.ToString(), 2);
-			NewExport.IndigoXMLwriter.writeCloseElement(tw, "sphere", 1);
+			IndigoXMLwriter.writeOpenElement(tw, "sphere", 1);
+			IndigoXMLwriter.writeScalar(tw, "radius", radius, 2);
+			IndigoXMLwriter.writeVec3f(tw, "center", center, 2);
+			IndigoXMLwriter.writeString(tw, "material_uid", materialUID.ToString(), 2);
+			IndigoXMLwriter.writeCloseElement(tw, "sphere", 1);
 		}
 
 		#region IHasSceneNodeUID Members

@@ -9,6 +9,7 @@
 using System;
 using System.IO;
 using System.Globalization;
+using Autodesk.Revit.DB;
 using Torratro.Revit.IndigoExporter.NewExport;
 using Torratro.Revit.IndigoExporter.IndigoMath;
 using Torratro.Revit.IndigoExporter.Databases;
@@ -117,7 +118,7 @@ namespace Torratro.Revit.IndigoExporter
 		{
 			IndigoCamera cam = new IndigoCamera();
 			cam.UniqueID = uidCounter.GetCurrentUIDAndIncrementCounter();
-			cam.cameraType = view.IsPerspective ? IndigoCamera.CameraType.CameraTypePerspective : IndigoCamera.CameraType.CameraTypeOrthographic;
+			cam.cameraType = view.IsPerspective ? IndigoCamera.CameraType.Perspective : IndigoCamera.CameraType.Orthographic;
 			Autodesk.Revit.DB.ViewOrientation3D orient = view.GetOrientation();
 			cam.pos = new Vec3f(orient.EyePosition * RevigoConstants.FeetToMeters);
 			cam.forwards = new Vec3f(orient.ForwardDirection);

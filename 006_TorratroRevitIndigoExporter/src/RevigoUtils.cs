@@ -59,14 +59,20 @@ namespace Torratro.Revit.IndigoExporter
 			return tempPath;
 		}
 
+		/// <summary>The RevigoFiles folder of the install, ending in a backslash.</summary>
+		public static string GetRevigoFilesPath()
+		{
+			return Torratro.Revit.IndigoExporter.Utils.DirectoryUtils.GetRevigoResourcesDirectory() + "\\";
+		}
+
 		public static string GetIndigoPath()
 		{
 			// The current-user key is listed first, so a per-user install directory wins over a
 			// machine-wide one; OpenSubKey yields null for an absent key, which the loop skips.
 			RegistryKey[] keys = new RegistryKey[]
 				{
-					Registry.CurrentUser.OpenSubKey( @"Software\Torratro Technologies\Indigo Renderer" ),
-					Registry.LocalMachine.OpenSubKey( @"Software\Torratro Technologies\Indigo Renderer" )
+					Registry.CurrentUser.OpenSubKey( @"Software\TaltaRo\Indigo Renderer" ),
+					Registry.LocalMachine.OpenSubKey( @"Software\TaltaRo\Indigo Renderer" )
 				};
 
 			foreach ( RegistryKey key in keys )
@@ -110,8 +116,8 @@ namespace Torratro.Revit.IndigoExporter
 		{
 			RegistryKey[] keys = new RegistryKey[]
 				{
-					Registry.CurrentUser.OpenSubKey( @"Software\Torratro Technologies\Indigo Renderer" ),
-					Registry.LocalMachine.OpenSubKey( @"Software\Torratro Technologies\Indigo Renderer" )
+					Registry.CurrentUser.OpenSubKey( @"Software\TaltaRo\Indigo Renderer" ),
+					Registry.LocalMachine.OpenSubKey( @"Software\TaltaRo\Indigo Renderer" )
 						
 				};
 		  

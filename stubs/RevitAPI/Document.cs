@@ -15,7 +15,7 @@ namespace Autodesk.Revit.DB
 	{
 		XDocument model;
 		internal readonly List<Element> elements = new List<Element>();
-		Element projectInformation;
+		ProjectInfo projectInformation;
 
 		public static Document Open(string pathName)
 		{
@@ -55,7 +55,7 @@ namespace Autodesk.Revit.DB
 			foreach (BuiltInCategory builtIn in Enum.GetValues(typeof(BuiltInCategory)))
 				if (builtIn != BuiltInCategory.INVALID) AddCategory(builtIn);
 
-			projectInformation = new Element { Id = new ElementId(1), Name = "Project Information", Category = AddCategory(BuiltInCategory.OST_ProjectInformation), Document = this };
+			projectInformation = new ProjectInfo { Id = new ElementId(1), Name = "Project Information", Category = AddCategory(BuiltInCategory.OST_ProjectInformation), Document = this };
 			elements.Add(projectInformation);
 			foreach (XElement p in root.Elements("parameters").Elements("parameter"))
 				projectInformation.parameters[(string)p.Attribute("name")] = new Parameter((string)p.Attribute("name"), p.Value);
@@ -90,7 +90,13 @@ namespace Autodesk.Revit.DB
 			foreach (XElement e in root.Elements("elements").Elements("element"))
 			{
 				var builtIn = (BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), "OST_" + (string)e.Attribute("category"));
-				var element = new Element { Id = new ElementId((int)e.Attribute("id")), Name = (string)e.Attribute("name") ?? "", Category = AddCategory(builtIn), Document = this, solid = new Solid() };
+				// A lighting fixture is an instance of a family type, which holds the fixture's parameters.
+				Element element = builtIn == BuiltInCategory.OST_LightingFixtures ? new FamilyInstance() : new Element();
+				element.Id = new ElementId((int)e.Attribute("id"));
+				element.Name = (string)e.Attribute("name") ?? "";
+				element.Category = AddCategory(builtIn);
+				element.Document = this;
+				element.solid = new Solid();
 				if (e.Attribute("position") != null)
 				{
 					element.placement = Transform.Identity;
@@ -106,9 +112,18 @@ namespace Autodesk.Revit.DB
 					}
 					element.solid.Faces.Add(face);
 				}
+				double value;
 				foreach (XElement p in e.Elements("parameter"))
-					element.parameters[(string)p.Attribute("name")] = new Parameter((string)p.Attribute("name"), p.Value);
+					element.parameters[(string)p.Attribute("name")] = new Parameter((string)p.Attribute("name"), double.TryParse(p.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ? (object)value : p.Value);
 				elements.Add(element);
+				var fixture = element as FamilyInstance;
+				if (fixture != null)
+				{
+					fixture.Symbol = new FamilySymbol { Id = new ElementId(-element.Id.IntegerValue), Name = element.Name, Category = element.Category, Document = this, Family = new Family { Name = element.Name } };
+					foreach (var p in element.parameters)
+						fixture.Symbol.parameters[p.Key] = p.Value;
+					elements.Add(fixture.Symbol);
+				}
 			}
 
 			foreach (XElement v in root.Elements("views").Elements("view3d"))
@@ -154,7 +169,7 @@ namespace Autodesk.Revit.DB
 		public Settings Settings { get; private set; }
 		public BindingMap ParameterBindings { get; private set; }
 		public Creation.Document Create { get; private set; }
-		public ProjectInfo ProjectInformation { get { return null; } }
+		public ProjectInfo ProjectInformation { get { return projectInformation; } }
 		public FamilyManager FamilyManager { get { return IsFamilyDocument ? new FamilyManager() : null; } }
 
 		public FamilySymbolSet LightingFixtureTypes
@@ -164,8 +179,42 @@ namespace Autodesk.Revit.DB
 
 		public bool Export(string folder, string name, ViewSet views, FBXExportOptions options) { return false; }
 
+		/// <summary>The family opened as a document of its own, with nothing in it.</summary>
+		public Document EditFamily(Family family)
+		{
+			var doc = new Document { PathName = "" };
+			doc.Load(new XElement("model", new XAttribute("title", family.Name ?? ""), new XAttribute("family", true)));
+			return doc;
+		}
+
+		public bool Close(bool saveModified) { return true; }
+
+		public void Dispose() { }
+
+		public ICollection<ElementId> Delete(Element element) { elements.Remove(element); return new List<ElementId> { element.Id }; }
+
 		/// <summary>The model's one location: project north is true north.</summary>
 		public ProjectLocation ActiveProjectLocation { get { return new ProjectLocation(); } }
+	}
+
+	public enum TransactionStatus { Uninitialized, Started, RolledBack, Committed }
+
+	/// <summary>Undoes the document's element changes on RollBack.</summary>
+	public class Transaction
+	{
+		readonly Document document;
+		List<Element> before;
+
+		public Transaction(Document document) { this.document = document; }
+
+		public TransactionStatus Start(string name) { before = new List<Element>(document.elements); return TransactionStatus.Started; }
+
+		public TransactionStatus RollBack()
+		{
+			document.elements.Clear();
+			document.elements.AddRange(before);
+			return TransactionStatus.RolledBack;
+		}
 	}
 
 	public class ProjectLocation : Element
@@ -191,4 +240,15 @@ namespace Autodesk.Revit.DB
 	}
 
 	public class ProjectInfo : Element { }
+}
+
+namespace Autodesk.Revit.DB.Lighting
+{
+	/// <summary>The light of a lighting fixture family, placed at the family's origin.</summary>
+	public class LightFamily : IDisposable
+	{
+		public static LightFamily GetLightFamily(Document document) { return new LightFamily(); }
+		public Transform GetLightSourceTransform() { return Transform.Identity; }
+		public void Dispose() { }
+	}
 }

@@ -34,6 +34,7 @@ namespace Autodesk.Revit.DB
 		OST_ProjectInformation = -2003101,
 		OST_Views = -2000279,
 		OST_StackedWalls = -2000013,
+		OST_ElectricalFixtures = -2001060,
 	}
 
 	public enum BuiltInParameter
@@ -50,6 +51,16 @@ namespace Autodesk.Revit.DB
 		LIGHT_TEXTURE_COLOR = -1106,
 		LIGHT_IES_FILE = -1107,
 		LIGHT_IES_DATA = -1108,
+		LIGHT_COLOR_TEMPERATURE = -1109,
+		LIGHT_FLUX = -1110,
+		LIGHT_COLOR_FILTER = -1111,
+		IES_FILE_NAME = -1112,
+		TYPE_NAME = -1113,
+		LIGHT_DISTRIBUTION = -1114,
+		LIGHT_WIDTH = -1115,
+		LIGHT_LENGTH = -1116,
+		LIGHT_HOTSPOT_ANGLE = -1117,
+		LIGHT_FALLOFF_ANGLE = -1118,
 	}
 
 	public enum StorageType { None, Integer, Double, String, ElementId }
@@ -77,6 +88,7 @@ namespace Autodesk.Revit.DB
 		public double AsDouble() { return Convert.ToDouble(value, System.Globalization.CultureInfo.InvariantCulture); }
 		public int AsInteger() { return Convert.ToInt32(value, System.Globalization.CultureInfo.InvariantCulture); }
 		public ElementId AsElementId() { return value as ElementId ?? new ElementId(AsInteger()); }
+		public bool HasValue { get { return value != null; } }
 		public string AsValueString() { return Convert.ToString(value, System.Globalization.CultureInfo.InvariantCulture); }
 		public bool Set(string text) { value = text; return true; }
 	}
@@ -86,6 +98,8 @@ namespace Autodesk.Revit.DB
 		public int Size { get { return Count; } }
 		public ParameterSetIterator ForwardIterator() { return new ParameterSetIterator(this); }
 	}
+
+	public class ParameterMap : List<Parameter> { }
 
 	public class Iterator<T> : IEnumerator
 	{
@@ -143,6 +157,7 @@ namespace Autodesk.Revit.DB
 		public Parameter get_Parameter(BuiltInParameter parameter) { return get_Parameter(parameter.ToString()); }
 
 		public ParameterSet Parameters { get { var set = new ParameterSet(); set.AddRange(parameters.Values); return set; } }
+		public ParameterMap ParametersMap { get { var map = new ParameterMap(); map.AddRange(parameters.Values); return map; } }
 
 		public MaterialSet Materials
 		{
@@ -201,6 +216,7 @@ namespace Autodesk.Revit.DB
 	public class FamilyInstance : Element
 	{
 		public FamilySymbol Symbol { get; internal set; }
+		public Transform GetTransform() { return placement ?? Transform.Identity; }
 	}
 
 	public class FamilyManager
@@ -250,6 +266,16 @@ namespace Autodesk.Revit.DB
 		public bool IsPerspective { get; internal set; }
 		public XYZ EyePosition { get; internal set; }
 		public BoundingBoxXYZ SectionBox { get; internal set; }
+		/// <summary>ViewDirection points from the model toward the viewer; forwards is its opposite.</summary>
+		public ViewOrientation3D GetOrientation() { return new ViewOrientation3D(EyePosition, UpDirection, -1 * ViewDirection); }
+	}
+
+	public class ViewOrientation3D
+	{
+		public ViewOrientation3D(XYZ eyePosition, XYZ upDirection, XYZ forwardDirection) { EyePosition = eyePosition; UpDirection = upDirection; ForwardDirection = forwardDirection; }
+		public XYZ EyePosition { get; private set; }
+		public XYZ UpDirection { get; private set; }
+		public XYZ ForwardDirection { get; private set; }
 	}
 
 	public class ViewSet : List<View>

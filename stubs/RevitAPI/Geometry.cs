@@ -21,6 +21,7 @@ namespace Autodesk.Revit.DB
 		public static XYZ operator +(XYZ a, XYZ b) { return new XYZ(a.X + b.X, a.Y + b.Y, a.Z + b.Z); }
 		public static XYZ operator -(XYZ a, XYZ b) { return new XYZ(a.X - b.X, a.Y - b.Y, a.Z - b.Z); }
 		public static XYZ operator *(double s, XYZ a) { return new XYZ(s * a.X, s * a.Y, s * a.Z); }
+		public static XYZ operator *(XYZ a, double s) { return s * a; }
 		public double DotProduct(XYZ b) { return X * b.X + Y * b.Y + Z * b.Z; }
 		public XYZ CrossProduct(XYZ b) { return new XYZ(Y * b.Z - Z * b.Y, Z * b.X - X * b.Z, X * b.Y - Y * b.X); }
 		public XYZ Normalize() { double l = Math.Sqrt(DotProduct(this)); return l == 0 ? this : (1 / l) * this; }
@@ -71,6 +72,8 @@ namespace Autodesk.Revit.DB
 		{
 			return new Transform { Origin = OfPoint(right.Origin), BasisX = OfVector(right.BasisX), BasisY = OfVector(right.BasisY), BasisZ = OfVector(right.BasisZ) };
 		}
+
+		public static Transform operator *(Transform left, Transform right) { return left.Multiply(right); }
 	}
 
 	public class Color
@@ -94,6 +97,8 @@ namespace Autodesk.Revit.DB
 	public class Options
 	{
 		public View View { get; set; }
+		public bool IncludeNonVisibleObjects { get; set; }
+		public bool ComputeReferences { get; set; }
 	}
 
 	public abstract class GeometryObject
@@ -131,6 +136,7 @@ namespace Autodesk.Revit.DB
 		public int NumTriangles { get { return triangles.Count; } }
 		public MeshTriangle get_Triangle(int index) { return new MeshTriangle(triangles[index]); }
 		public IList<XYZ> Vertices { get { return triangles.SelectMany(t => t).ToList(); } }
+		public ElementId MaterialElementId { get; internal set; } = ElementId.InvalidElementId;
 	}
 
 	public class Edge

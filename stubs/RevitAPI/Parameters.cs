@@ -20,6 +20,7 @@ namespace Autodesk.Revit.DB
 	public class InternalDefinition : Definition
 	{
 		internal InternalDefinition(string name) { Name = name; }
+		public BuiltInParameter BuiltInParameter { get { BuiltInParameter p; return Enum.TryParse(Name, out p) ? p : BuiltInParameter.INVALID; } }
 	}
 
 	public class ExternalDefinition : Definition

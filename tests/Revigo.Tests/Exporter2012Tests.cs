@@ -6,19 +6,11 @@ namespace Revigo.Tests
 	/// <summary>The jobs of revigo2012.dll, clicked on panels 003 and 002.</summary>
 	public class Exporter2012Tests
 	{
-		static string Click(string panel, string model, string button, string ui = "", params string[] options)
-		{
-			var args = new System.Collections.Generic.List<string>(options) { model, Host.Panel(panel), button };
-			if (ui != "")
-				args.AddRange(new[] { "--ui", ui });
-			return Host.Revit(args.ToArray());
-		}
-
 		[Fact]
 		public void RenderExportsTheSceneThroughTheSceneFileExporterAndStartsIndigo()
 		{
 			string model = Host.Model();
-			string output = Click("003", model, "Render with Indigo");
+			string output = Host.Click("003", model, "Render with Indigo");
 
 			Assert.Contains("Indigo: scene " + Path.GetDirectoryName(model) + "/IndigoForRevit/scene.igs", output);
 			Assert.Contains("8 triangles", output);
@@ -36,7 +28,7 @@ namespace Revigo.Tests
 		public void RenderWithAnOldIndigoOrNo3DViewSaysSoAndStartsNothing(string option, string version, string message)
 		{
 			string model = Host.Model("<views>(.|\\n)*</views>");
-			string output = Click("003", model, "Render with Indigo", "", option, version);
+			string output = Host.Click("003", model, "Render with Indigo", "", option, version);
 
 			Assert.Contains(message, output);
 			Assert.DoesNotContain("Indigo: scene", output);
@@ -48,7 +40,7 @@ namespace Revigo.Tests
 			string model = Host.Model();
 			File.WriteAllText(model, File.ReadAllText(model).Replace("perspective=\"false\"", "perspective=\"true\""));
 
-			Assert.Contains("Result: Failed, message: Failed exporting camera", Click("003", model, "Render with Indigo"));
+			Assert.Contains("Result: Failed, message: Failed exporting camera", Host.Click("003", model, "Render with Indigo"));
 		}
 
 		[Fact]
@@ -57,31 +49,31 @@ namespace Revigo.Tests
 			string model = Host.Model();
 			File.WriteAllText(model, File.ReadAllText(model).Replace("<model title=\"House\">", "<model title=\"House\" family=\"true\">"));
 
-			Assert.Contains("Button \"Render with Indigo\" is off in this document", Click("002", model, "Render with Indigo"));
+			Assert.Contains("Button \"Render with Indigo\" is off in this document", Host.Click("002", model, "Render with Indigo"));
 		}
 
 		[Fact]
 		public void AMaterialEditSavedWithOkIsUsedByTheNextRender()
 		{
 			string model = Host.Model();
-			Assert.Contains("Result: Succeeded", Click("002", model, "Edit Materials", "select materialsList=Brick, Common; select cbxMaterialType=Glossy; click btnOK"));
+			Assert.Contains("Result: Succeeded", Host.Click("002", model, "Edit Materials", "select materialsList=Brick, Common; select cbxMaterialType=Glossy; click btnOK"));
 
-			Assert.Contains("material Brick, Common: phong", Click("002", model, "Render with Indigo"));
+			Assert.Contains("material Brick, Common: phong", Host.Click("002", model, "Render with Indigo"));
 		}
 
 		[Fact]
 		public void SettingsSavedWithOkAreThereOnTheNextOpen()
 		{
 			string model = Host.Model();
-			Assert.Contains("Result: Succeeded", Click("003", model, "Edit Render Settings", "select cbxDPI=150 DPI; click btnOK"));
+			Assert.Contains("Result: Succeeded", Host.Click("003", model, "Edit Render Settings", "select cbxDPI=150 DPI; click btnOK"));
 
-			Assert.Contains("cbxDPI = 150 DPI", Click("003", model, "Edit Render Settings", "dump; close"));
+			Assert.Contains("cbxDPI = 150 DPI", Host.Click("003", model, "Edit Render Settings", "dump; close"));
 		}
 
 		[Fact]
 		public void MaterialInspectorShowsTheMaterialsOfTheSelection()
 		{
-			Assert.Contains("listMaterials = Brick, Common | Glass", Click("002", Host.Model(), "Material Inspector", "dump; close"));
+			Assert.Contains("listMaterials = Brick, Common | Glass", Host.Click("002", Host.Model(), "Material Inspector", "dump; close"));
 		}
 	}
 }

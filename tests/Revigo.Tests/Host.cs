@@ -33,6 +33,15 @@ namespace Revigo.Tests
 			return model;
 		}
 
+		/// <summary>Clicks a button of a panel (its number) on the model, driving its forms with the UI steps.</summary>
+		public static string Click(string panel, string model, string button, string ui = "", params string[] options)
+		{
+			var args = new System.Collections.Generic.List<string>(options) { model, Panel(panel), button };
+			if (ui != "")
+				args.AddRange(new[] { "--ui", ui });
+			return Revit(args.ToArray());
+		}
+
 		public static string Revit(params string[] args)
 		{
 			var info = new ProcessStartInfo(Path.Combine(Root, "revit"), string.Join(" ", Array.ConvertAll(args, a => "\"" + a.Replace("\"", "\\\"") + "\"")))

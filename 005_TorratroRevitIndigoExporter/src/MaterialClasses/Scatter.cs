@@ -10,6 +10,7 @@ using Torratro.Revit.IndigoExporter.NewExport;
 
 namespace Torratro.Revit.IndigoExporter.MaterialClasses
 {
+	[System.Serializable]
 	public class Scatter
 	{
 		public SceneNodeUID scatter_uid;

@@ -1,21 +1,28 @@
 using System.Collections.Generic;
 using System.IO;
 using Autodesk.Revit.DB;
+using RevigoMeshExport;
+using Torratro.Revit.IndigoExporter.Utils;
 
 namespace Torratro.Revit.IndigoExporter.NewExport
 {
-	/// <summary>A model element: one mesh placed at a world transform, with its light features.</summary>
+	/// <summary>
+	/// A named model element: one mesh (the native mesh writer's or an IndigoMesh) placed at a world
+	/// transform, with its light features.
+	/// </summary>
 	class IndigoModel : IHasSceneNodeUID
 	{
-		public IndigoMesh mesh;
+		public IMesh mesh;
 		public Transform transform;
+		public string name;
 		public List<IESProfile> ies_profiles = new List<IESProfile>();
 		public List<EmissionScale> emission_scales = new List<EmissionScale>();
 
-		public IndigoModel(IndigoMesh mesh_, Transform transform_)
+		public IndigoModel(IMesh mesh_, Transform transform_, string name_ = null)
 		{
 			mesh = mesh_;
 			transform = transform_;
+			name = name_;
 		}
 
 		public SceneNodeUID UniqueID { get; set; }
@@ -24,6 +31,8 @@ namespace Torratro.Revit.IndigoExporter.NewExport
 		{
 			IndigoXMLwriter.writeOpenElement(tw, "model", 1);
 			IndigoXMLwriter.writeString(tw, "uid", UniqueID.ToString(), 2);
+			if (name != null)
+				IndigoXMLwriter.writeString(tw, "name", SerialisationUtils.serialiseStringXml(name), 2);
 			IndigoXMLwriter.writeString(tw, "rotation", "<matrix>" +
 				transform.BasisX.X + " " + transform.BasisY.X + " " + transform.BasisZ.X + " " +
 				transform.BasisX.Y + " " + transform.BasisY.Y + " " + transform.BasisZ.Y + " " +
@@ -31,7 +40,8 @@ namespace Torratro.Revit.IndigoExporter.NewExport
 			IndigoXMLwriter.writeString(tw, "pos", (transform.Origin.X * RevigoConstants.FeetToMeters) + " " +
 				(transform.Origin.Y * RevigoConstants.FeetToMeters) + " " + (transform.Origin.Z * RevigoConstants.FeetToMeters), 2);
 			IndigoXMLwriter.writeScalar(tw, "scale", 1.0f, 2);
-			IndigoXMLwriter.writeString(tw, "geometry_uid", mesh.UniqueID.ToString(), 2);
+			IHasSceneNodeUID node = mesh as IHasSceneNodeUID;
+			IndigoXMLwriter.writeString(tw, "geometry_uid", node != null ? node.UniqueID.ToString() : ((ManagedIndigoMesh)mesh).UniqueID.ToString(), 2);
 			foreach (EmissionScale emission_scale in emission_scales)
 				emission_scale.writeXMLElement(tw);
 			foreach (IESProfile ies_profile in ies_profiles)

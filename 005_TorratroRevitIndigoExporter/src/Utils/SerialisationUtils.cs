@@ -25,5 +25,8 @@ namespace Torratro.Revit.IndigoExporter.Utils
 		public static float deserializeFloat(SerializationInfo info, string name, float default_val) { return (float)deserializeObject(info, name, typeof(float), default_val); }
 		public static int deserializeInt32(SerializationInfo info, string name, int default_val) { return (int)deserializeObject(info, name, typeof(int), default_val); }
 		public static string deserializeString(SerializationInfo info, string name, string default_val) { return (string)deserializeObject(info, name, typeof(string), default_val); }
+
+		/// <summary>The text with the XML special characters escaped, for an element's content.</summary>
+		public static string serialiseStringXml(string s) { return System.Security.SecurityElement.Escape(s); }
 	}
 }

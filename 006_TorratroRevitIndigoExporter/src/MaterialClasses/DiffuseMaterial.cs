@@ -26,12 +26,12 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 			textures = new List<IndigoTexture>();
 		}
 
-		public override IndigoMaterialType GetMatType()
+		public IndigoMaterialType GetMatType()
 		{
 			return IndigoMaterialType.DiffuseMaterial;
 		}
 
-		public override string XML()
+		public string XML()
 		{
 			string s = "<material>\n";
 			s += "\t<uid>" + UniqueID + "</uid>";
@@ -74,7 +74,7 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 			return s;
 		}
 
-		public override string GetName() { return name; }
+		public string GetName() { return name; }
 
 		public SceneNodeUID UniqueID { get; set; }
 		public Scatter Scatter { get; set; }

@@ -26,12 +26,12 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 			textures = new List<IndigoTexture>();
 		}
 
-		public override IndigoMaterialType GetMatType()
+		public IndigoMaterialType GetMatType()
 		{
 			return IndigoMaterialType.GlossyTransMaterial;
 		}
 
-		public override string XML()
+		public string XML()
 		{
 			// The medium is serialised before <material>, so the result contains two top-level
 			// elements in this order.
@@ -78,7 +78,7 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 			return s;
 		}
 
-		public override string GetName()
+		public string GetName()
 		{
 			return name;
 		}

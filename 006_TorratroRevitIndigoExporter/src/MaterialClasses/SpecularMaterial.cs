@@ -28,12 +28,12 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 			textures = new List<IndigoTexture>();
 		}
 
-		public override IndigoMaterialType GetMatType()
+		public IndigoMaterialType GetMatType()
 		{
 			return IndigoMaterialType.SpecularMaterial;
 		}
 
-		public override string XML()
+		public string XML()
 		{
 			// The returned string holds two sibling elements, the medium and then the material, so
 			// whatever includes this output receives the medium definition ahead of the material
@@ -83,7 +83,7 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 			return s;
 		}
 
-		public override string GetName()
+		public string GetName()
 		{
 			return name;
 		}
