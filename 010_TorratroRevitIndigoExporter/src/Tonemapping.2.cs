@@ -6,11 +6,8 @@ namespace Torratro.Revit.IndigoExporter
     /// <summary>
     /// Implementations write their own XML element directly to the supplied writer.
     /// </summary>
-    public interface Tonemapping
+    public partial interface Tonemapping
     {
-        String GetTMType();
-        void writeXMLElement(TextWriter tw);
-
     }
 
 }

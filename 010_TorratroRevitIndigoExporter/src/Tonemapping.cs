@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Autodesk.Revit.DB;
 
 namespace Torratro.Revit.IndigoExporter
 {
@@ -7,7 +8,7 @@ namespace Torratro.Revit.IndigoExporter
     /// One tone mapping scheme; each implementation writes exactly one tonemapping element and
     /// names itself via GetTMType.
     /// </summary>
-    interface Tonemapping
+    public partial interface Tonemapping
     {
         string GetTMType();
 

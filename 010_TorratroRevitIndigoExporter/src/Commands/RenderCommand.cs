@@ -112,7 +112,7 @@ namespace Torratro.Revit.IndigoExporter.Commands
                 //start export process, start indigo
                 string indigoPath = RevigoUtils.GetIndigoPath() + "\\indigo.exe";
                 // Below-normal priority keeps Revit responsive while the renderer runs.
-                string networkText = tempPath + "scene.igs --thread_priority belownormal";
+                string networkText = "\"" + tempPath + "scene.igs\" --thread_priority belownormal";
 
                 if (settings.useNetwork)
                     networkText += " -n wm";
