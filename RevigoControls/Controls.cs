@@ -201,6 +201,10 @@ namespace RevigoControls
 			txtDescription.ReadOnly = true;
 			btnDownload.SetBounds(5, 232, 150, 23);
 			btnDownload.Text = "Download";
+			previewPicture.Name = "previewPicture";
+			lblName.Name = "lblName";
+			txtDescription.Name = "txtDescription";
+			btnDownload.Name = "btnDownload";
 			Controls.AddRange(new Control[] { previewPicture, lblName, txtDescription, btnDownload });
 		}
 	}

@@ -120,6 +120,11 @@ namespace Revit
 			var command = (IExternalCommand)Activator.CreateInstance(commands.GetType(button.ClassName, true));
 			string message = "";
 			var elements = new ElementSet();
+			// Revit's UI thread: asynchronous completions (downloads) come back to it.
+			// Mono keeps a connection taken until its response stream is closed, where .NET frees it
+			// once the body has been read; the add-ins read their downloads without closing them.
+			System.Net.ServicePointManager.DefaultConnectionLimit = 1000;
+			System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
 			Result result = command.Execute(new ExternalCommandData(uiApplication), ref message, elements);
 			Console.WriteLine("Result: " + result + (string.IsNullOrEmpty(message) ? "" : ", message: " + message));
 			return result;

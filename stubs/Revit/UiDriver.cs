@@ -98,8 +98,13 @@ namespace Revit
 				switch (verb)
 				{
 					case "click":
-						if (control is Button) ((Button)control).PerformClick();
-						else control.GetType().GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+						// After this tick returns: a form the click opens runs its own loop, in which
+						// the timer has to tick again.
+						form.BeginInvoke((Action)delegate
+						{
+							if (control is Button) ((Button)control).PerformClick();
+							else control.GetType().GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { EventArgs.Empty });
+						});
 						break;
 					case "check":
 						((CheckBox)control).Checked = !((CheckBox)control).Checked;

@@ -232,6 +232,14 @@ namespace Torratro.Revit.IndigoExporter.Forms {
         }
 
         /// <summary>
+        /// The online material database's address: the Revigo setting MaterialDatabaseUrl, or the
+        /// public database when it is not set.
+        /// </summary>
+        private static string DatabaseUrl {
+            get { return Microsoft.Win32.Registry.GetValue(@"HKEY_CURRENT_USER\Software\Torratro Technologies\Revigo", "MaterialDatabaseUrl", null) as string ?? "http://materials.example"; }
+        }
+
+        /// <summary>
         /// Resetting the index, list and panel before the request keeps old cards from mixing with
         /// new results.
         /// </summary>
@@ -241,7 +249,7 @@ namespace Torratro.Revit.IndigoExporter.Forms {
             onlineMaterials.Clear();
             flowMaterials.Controls.Clear();
             try {
-                xml_client.OpenReadAsync(new Uri("http://materials.example/materials/materials/search.xml?q=" + search));
+                xml_client.OpenReadAsync(new Uri(DatabaseUrl + "/materials/materials/search.xml?q=" + search));
             }
             catch (Exception) { }
         }

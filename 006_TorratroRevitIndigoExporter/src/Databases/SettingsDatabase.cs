@@ -127,8 +127,10 @@ namespace Torratro.Revit.IndigoExporter.Databases {
             // Framework types (collections holding the settings and materials)
             if (typeToDeserialize == null) {
                 // Only the core library is searched here, so types from other framework assemblies
-                // stay unresolved and are refused.
+                // stay unresolved and are refused, but for the materials' preview bitmaps.
                 typeToDeserialize = typeof(object).Assembly.GetType(typeName, false);
+                if (typeName == typeof(System.Drawing.Bitmap).FullName)
+                    typeToDeserialize = typeof(System.Drawing.Bitmap);
             }
 
             if (typeToDeserialize == null || !IsPermittedType(typeToDeserialize)) {
@@ -142,7 +144,7 @@ namespace Torratro.Revit.IndigoExporter.Databases {
         /// Arrays pass when their element type passes. Generics pass when every type argument
         /// passes and the generic type comes from this assembly or from System.Collections.Generic
         /// in the core library. Other types pass when declared in this assembly or when primitive,
-        /// object, string, decimal or DateTime. For example, List&lt;string&gt; passes, while
+        /// object, string, decimal, DateTime or a material's preview Bitmap. For example, List&lt;string&gt; passes, while
         /// List&lt;Uri&gt; fails because Uri is none of these.
         /// </summary>
         private static bool IsPermittedType(Type type) {
@@ -163,7 +165,8 @@ namespace Torratro.Revit.IndigoExporter.Databases {
                    type == typeof(object) ||
                    type == typeof(string) ||
                    type == typeof(decimal) ||
-                   type == typeof(DateTime);
+                   type == typeof(DateTime) ||
+                   type == typeof(System.Drawing.Bitmap);
         }
     }
 }

@@ -99,7 +99,8 @@ namespace Torratro.Revit.IndigoExporter.Databases
                 }
             }
 
-            // Only the add-in's own types and the core framework types they are built from are accepted.
+            // Only the add-in's own types, the core framework types they are built from and the
+            // materials' preview bitmaps are accepted.
             if (typeToDeserialize == null || !IsPermittedType(typeToDeserialize))
                 throw new SerializationException("Unexpected type in stored data: " + typeName);
 
@@ -112,7 +113,7 @@ namespace Torratro.Revit.IndigoExporter.Databases
                 return IsPermittedType(type.GetElementType());
 
             System.Reflection.Assembly asm = type.Assembly;
-            if (asm != typeof(Binder).Assembly && asm != typeof(object).Assembly)
+            if (asm != typeof(Binder).Assembly && asm != typeof(object).Assembly && type != typeof(System.Drawing.Bitmap))
                 return false;
 
             if (typeof(Delegate).IsAssignableFrom(type) || type.FullName == "System.DelegateSerializationHolder")

@@ -165,6 +165,15 @@ namespace Torratro.Revit.IndigoExporter.Forms
             }
         }
 
+        /// <summary>
+        /// The online material database's address: the Revigo setting MaterialDatabaseUrl, or the
+        /// public database when it is not set.
+        /// </summary>
+        static string DatabaseUrl
+        {
+            get { return Microsoft.Win32.Registry.GetValue(@"HKEY_CURRENT_USER\Software\Torratro Technologies\Revigo", "MaterialDatabaseUrl", null) as string ?? "http://www.materials.example"; }
+        }
+
         private void QueryMaterials(String search)
         {
             // Reset the index and clear both lists before the new request, so previews from the
@@ -174,7 +183,7 @@ namespace Torratro.Revit.IndigoExporter.Forms
             flowMaterials.Controls.Clear();
             try
             {
-                xml_client.OpenReadAsync(new Uri("http://www.materials.example/materials/materials/search.xml?q=" + Uri.EscapeDataString(search ?? "")));
+                xml_client.OpenReadAsync(new Uri(DatabaseUrl + "/materials/materials/search.xml?q=" + Uri.EscapeDataString(search ?? "")));
             }
             catch (Exception e)
             {
