@@ -177,8 +177,6 @@ namespace Autodesk.Revit.DB
 			get { var set = new FamilySymbolSet(); set.AddRange(elements.OfType<FamilySymbol>().Where(s => s.Category != null && s.Category.Id.IntegerValue == (int)BuiltInCategory.OST_LightingFixtures)); return set; }
 		}
 
-		public bool Export(string folder, string name, ViewSet views, FBXExportOptions options) { return false; }
-
 		/// <summary>The family opened as a document of its own, with nothing in it.</summary>
 		public Document EditFamily(Family family)
 		{

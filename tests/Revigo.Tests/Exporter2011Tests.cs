@@ -70,6 +70,22 @@ namespace Revigo.Tests
 			Assert.Contains("material Brick, Common: phong", Click(model, "Render with Indigo"));
 		}
 
+		[Fact]
+		public void ALampEnvironmentRendersTheLampsThatImportSceneConvertsFromTheFbxExport()
+		{
+			string model = Host.Model();
+			File.WriteAllText(model, File.ReadAllText(model).Replace("</elements>", "<element id=\"204\" category=\"LightingFixtures\" name=\"Lamp\" position=\"5 5 7.5\"><face material=\"103\">0 0 0 1 0 0 1 1 0</face></element></elements>"));
+			Assert.Contains("Result: Succeeded", Click(model, "Edit Render Settings", "select cbxLighting=Environment and Lamps; click btnOK"));
+
+			string output = Click(model, "Render with Indigo");
+			Assert.Contains("mesh Lamp 4: inline", output);
+			Assert.Contains("model of mesh Lamp 4 at 1.524 1.524 2.286", output);
+			Assert.Contains("Indigo: 0 missing files", output);
+			string lights = File.ReadAllText(Path.Combine(Path.GetDirectoryName(model), "revigo", "lights.igs"));
+			Assert.Contains("<vertex pos=\"0.3048 0.3048 0\" />", lights);
+			Assert.Contains("<material_name>default_light_mid0</material_name>", lights);
+		}
+
 		[Theory]
 		[InlineData("201 202", "listMaterials = Brick, Common | Glass")]
 		[InlineData("", "There are no elements selected.")]

@@ -35,12 +35,15 @@ namespace Revigo.Tests
 		}
 
 		[Fact]
-		public void APerspectiveViewNeedsTheCameraExport()
+		public void APerspectiveViewRendersThroughTheCameraExport()
 		{
 			string model = Host.Model();
 			File.WriteAllText(model, File.ReadAllText(model).Replace("perspective=\"false\"", "perspective=\"true\""));
 
-			Assert.Contains("Result: Failed, message: Failed exporting camera", Host.Click("003", model, "Render with Indigo"));
+			string output = Host.Click("003", model, "Render with Indigo");
+			Assert.Contains("ImportScene: camera perspective at 25 -20 15", output);
+			Assert.Contains("camera thin-lens-perspective at 7.62 -6.096 4.572", output);
+			Assert.Contains("Indigo: 0 missing files", output);
 		}
 
 		[Fact]
