@@ -93,8 +93,9 @@ namespace ImportScene
 				scene.Add(new XElement("model", new XElement("pos", Format(at[0] * metres, at[1] * metres, at[2] * metres)), new XElement("scale", 1),
 					new XElement("rotation", new XElement("matrix", "1 0 0 0 1 0 0 0 1")), new XElement("mesh_name", name)));
 			}
-			new XDocument(new XDeclaration("1.0", "utf-8", null), scene).Save(Path.ChangeExtension(file, ".igs"));
-			Console.WriteLine("ImportScene: lamps " + scene.Elements("model").Count() + ", into " + Path.ChangeExtension(file, ".igs"));
+			string igs = Path.ChangeExtension(file, ".igs");
+			new XDocument(new XDeclaration("1.0", "utf-8", null), scene).Save(igs);
+			Console.WriteLine("ImportScene: lamps " + scene.Elements("model").Count() + ", into " + igs);
 			return 0;
 		}
 

@@ -74,7 +74,7 @@ namespace Revigo.Tests
 		public void ALampEnvironmentRendersTheLampsThatImportSceneConvertsFromTheFbxExport()
 		{
 			string model = Host.Model();
-			File.WriteAllText(model, File.ReadAllText(model).Replace("</elements>", "<element id=\"204\" category=\"LightingFixtures\" name=\"Lamp\" position=\"5 5 7.5\"><face material=\"103\">0 0 0 1 0 0 1 1 0</face></element></elements>"));
+			Host.AddLamp(model);
 			Assert.Contains("Result: Succeeded", Click(model, "Edit Render Settings", "select cbxLighting=Environment and Lamps; click btnOK"));
 
 			string output = Click(model, "Render with Indigo");

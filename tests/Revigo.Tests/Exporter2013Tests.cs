@@ -48,8 +48,7 @@ namespace Revigo.Tests
 		public void ALampIsConvertedToAnEmittingMaterialScaledByItsFluxWithASpotProfile()
 		{
 			string model = Host.Model();
-			File.WriteAllText(model, File.ReadAllText(model).Replace("</elements>", "<element id=\"204\" category=\"LightingFixtures\" name=\"Lamp\" position=\"5 5 7.5\">" +
-				"<face material=\"103\">0 0 0 1 0 0 1 1 0</face><parameter name=\"LIGHT_FLUX\">1500</parameter><parameter name=\"LIGHT_COLOR_TEMPERATURE\">2700</parameter></element></elements>"));
+			Host.AddLamp(model, "<parameter name=\"LIGHT_FLUX\">1500</parameter><parameter name=\"LIGHT_COLOR_TEMPERATURE\">2700</parameter>");
 
 			string output = Host.Click("001", model, "Render with Indigo");
 			Assert.Contains("material light material: diffuse", output);

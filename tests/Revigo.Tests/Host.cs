@@ -33,6 +33,13 @@ namespace Revigo.Tests
 			return model;
 		}
 
+		/// <summary>Adds a lamp (a LightingFixtures element at 5 5 7.5 with one triangle) with the given parameter elements to the model.</summary>
+		public static void AddLamp(string model, string parameters = "")
+		{
+			File.WriteAllText(model, File.ReadAllText(model).Replace("</elements>", "<element id=\"204\" category=\"LightingFixtures\" name=\"Lamp\" position=\"5 5 7.5\">" +
+				"<face material=\"103\">0 0 0 1 0 0 1 1 0</face>" + parameters + "</element></elements>"));
+		}
+
 		/// <summary>Clicks a button of a panel (its number) on the model, driving its forms with the UI steps.</summary>
 		public static string Click(string panel, string model, string button, string ui = "", params string[] options)
 		{
