@@ -135,11 +135,16 @@ namespace Torratro.Revit.IndigoExporter
 			IndigoXMLwriter.writeXmlDeclaration(tw);
 			IndigoXMLwriter.writeOpenElement(tw, "scenedata", 0);
 
-			ExportMeshes();
+			try
+			{
+				ExportMeshes();
 
-			IndigoXMLwriter.writeCloseElement(tw, "scenedata", 0);
-
-			tw.Close();
+				IndigoXMLwriter.writeCloseElement(tw, "scenedata", 0);
+			}
+			finally
+			{
+				tw.Close();
+			}
 		}
 
 
@@ -225,6 +230,7 @@ namespace Torratro.Revit.IndigoExporter
 					}
 					catch (Exception)
 					{
+						throw;
 					}
 				}
 

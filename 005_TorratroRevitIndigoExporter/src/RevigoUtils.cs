@@ -549,8 +549,11 @@ namespace Torratro.Revit.IndigoExporter
             {
                 // if the file doesn't exist, create one
                 string f = RevigoConstants.Shared_Param_File_Path;
-                StreamWriter sw = new StreamWriter(f);
-                sw.Close();
+                if (!File.Exists(f))
+                {
+                    StreamWriter sw = new StreamWriter(f);
+                    sw.Close();
+                }
 
                 app.SharedParametersFilename = f;
                 shared_param_file_path = app.SharedParametersFilename;

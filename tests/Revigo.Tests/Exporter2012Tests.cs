@@ -47,6 +47,39 @@ namespace Revigo.Tests
 		}
 
 		[Fact]
+		public void WithNoStoredCameraTheFirstOfSeveral3DViewsIsRendered()
+		{
+			string model = Host.Model();
+			File.WriteAllText(model, File.ReadAllText(model).Replace("</views>", "<view3d id=\"302\" name=\"Top\" perspective=\"false\" eye=\"5 5 30\" direction=\"0 0 1\" up=\"0 1 0\" /></views>"));
+
+			Assert.Contains("camera orthographic at 7.62 -6.096 4.572", Host.Click("003", model, "Render with Indigo"));
+		}
+
+		[Fact]
+		public void ALampsIesProfileIsWrittenAsPlainText()
+		{
+			string model = Host.Model();
+			Host.AddLamp(model, "<parameter name=\"LIGHT_IES_FILE\">lamp.ies</parameter><parameter name=\"LIGHT_IES_DATA\">IESNA:LM-63-2002</parameter>");
+
+			Assert.Contains("Indigo: 0 missing files", Host.Click("003", model, "Render with Indigo"));
+			Assert.Equal("IESNA:LM-63-2002\n", File.ReadAllText(Path.Combine(Path.GetDirectoryName(model), "IndigoForRevit", "lamp.ies")));
+		}
+
+		[Fact]
+		public void AnExternalMaterialWhoseNameHoldsAnAmpersandIsRendered()
+		{
+			string model = Host.Model();
+			File.WriteAllText(model, File.ReadAllText(model).Replace("name=\"Glass\"", "name=\"Glass &amp; Co\""));
+			string igm = Path.Combine(Path.GetDirectoryName(model), "oak.igm");
+			File.Copy(Path.Combine(Host.Root, "stubs", "OnlineMaterials", "materials", "oak-varnished.igm"), igm);
+			Assert.Contains("Result: Succeeded", Host.Click("002", model, "Edit Materials", "select materialsList=Glass & Co; select cbxMaterialType=External; set txtMaterialFile=" + igm + "; click btnOK"));
+
+			string output = Host.Click("002", model, "Render with Indigo");
+			Assert.Contains("material Varnished Oak: phong", output);
+			Assert.Contains("Indigo: 0 missing files", output);
+		}
+
+		[Fact]
 		public void InAFamilyDocumentTheButtonsAreOff()
 		{
 			string model = Host.Model();

@@ -29,7 +29,8 @@ namespace Torratro.Revit.IndigoExporter.Commands
         public Autodesk.Revit.UI.Result Execute(ExternalCommandData commandData, ref string message, Autodesk.Revit.DB.ElementSet elements)
         {
             // The invariant culture keeps number formatting independent of the user's locale for
-            // everything run by this command.
+            // everything run by this command; the host's culture is restored when it ends.
+            System.Globalization.CultureInfo hostCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
             System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
             try
             {
@@ -66,6 +67,10 @@ namespace Torratro.Revit.IndigoExporter.Commands
             {
                 message = e.Message;
                 return Autodesk.Revit.UI.Result.Failed;
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = hostCulture;
             }
 
             return Autodesk.Revit.UI.Result.Cancelled;

@@ -14,7 +14,7 @@ namespace Torratro.Revit.IndigoExporter.Commands
 
 		public bool IsCommandAvailable(UIApplication applicationData, CategorySet selectedCategories)
 		{
-			if (applicationData.ActiveUIDocument.Document.IsFamilyDocument)
+			if (applicationData.ActiveUIDocument == null || applicationData.ActiveUIDocument.Document.IsFamilyDocument)
 				return false;
 
 			return true;

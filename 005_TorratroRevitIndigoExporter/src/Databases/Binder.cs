@@ -19,7 +19,36 @@ namespace Torratro.Revit.IndigoExporter.Databases
 				}
 			}
 
+			// Only the exporter's own types, the core framework types they are built from and the
+			// materials' preview bitmaps are accepted.
+			if (typeToDeserialize == null || !IsPermittedType(typeToDeserialize))
+				throw new System.Runtime.Serialization.SerializationException("Unexpected type in stored data: " + typeName);
+
 			return typeToDeserialize;
+		}
+
+		private static bool IsPermittedType(System.Type type)
+		{
+			if (type.IsArray)
+				return IsPermittedType(type.GetElementType());
+
+			System.Reflection.Assembly asm = type.Assembly;
+			if (asm != typeof(Binder).Assembly && asm != typeof(object).Assembly && type != typeof(System.Drawing.Bitmap))
+				return false;
+
+			if (typeof(Delegate).IsAssignableFrom(type) || type.FullName == "System.DelegateSerializationHolder")
+				return false;
+
+			if (type.IsGenericType)
+			{
+				foreach (System.Type arg in type.GetGenericArguments())
+				{
+					if (!IsPermittedType(arg))
+						return false;
+				}
+			}
+
+			return true;
 		}
 	}
 }

@@ -328,10 +328,10 @@ namespace Torratro.Revit.IndigoExporter.Export
 				 		if(light_ies_data_param != null)
 				 		{
 				 			string light_ies_data = light_ies_data_param.AsString();
-				 			if(light_ies_data.Length > 0 && IsPathInsideDirectory(exportPath, exportPath + ies_file_name))
+				 			if(light_ies_data != null && light_ies_data.Length > 0 && IsPathInsideDirectory(exportPath, exportPath + ies_file_name))
 				 			{
 				 				//convert to ASCII
-				 				byte[] byte_array = System.Text.Encoding.Unicode.GetBytes(light_ies_data);
+				 				byte[] byte_array = System.Text.Encoding.ASCII.GetBytes(light_ies_data);
 				 				string ies_profile_data = System.Text.Encoding.ASCII.GetString(byte_array);
 
 				 				//Write the data to file

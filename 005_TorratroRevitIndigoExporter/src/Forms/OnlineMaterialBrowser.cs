@@ -155,8 +155,8 @@ namespace Torratro.Revit.IndigoExporter.Forms {
         }
 
         /// <summary>
-        /// A card reaches the panel only when its preview image arrives, and the next download is
-        /// started only from this success branch.
+        /// A card reaches the panel only when its preview image arrives; the next download is
+        /// started after any preview that was not cancelled, whether it arrived or failed.
         /// </summary>
         private void ImageOpenReadCompleted(object sender, OpenReadCompletedEventArgs e) {
             if (e.Cancelled == false && e.Error == null) {
@@ -166,6 +166,8 @@ namespace Torratro.Revit.IndigoExporter.Forms {
                 if (flowMaterials.Controls.Count == 1) {
                     flowMaterials.Controls[0].Focus();
                 }
+            }
+            if (e.Cancelled == false) {
                 currentPreviewDL++;  //Download next image if any still pending.
                 if (onlineMaterials.Count > currentPreviewDL) {
                     DownloadImage();

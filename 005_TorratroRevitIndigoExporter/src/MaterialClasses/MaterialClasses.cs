@@ -99,7 +99,7 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 				doc.Save(newFilename);
 
 				// alias component
-				return "<include><pathname>" + newFilename + "</pathname></include><alias_material><current_name>" + ExternalMaterialRootName + "</current_name><new_name>" + Name + "</new_name></alias_material>";
+				return "<include><pathname>" + MaterialExportHelpers.convertMaterialName(newFilename) + "</pathname></include><alias_material><current_name>" + MaterialExportHelpers.convertMaterialName(ExternalMaterialRootName) + "</current_name><new_name>" + MaterialExportHelpers.convertMaterialName(Name) + "</new_name></alias_material>";
 			}
 			else 
 			{

@@ -44,9 +44,9 @@ namespace Torratro.Revit.IndigoExporter.NewExport
 			tw.WriteLine("		<camera>");
 			tw.WriteLine("			<ev_adjust>" + ev.ToString(CultureInfo.InvariantCulture) + "</ev_adjust>");
 			tw.WriteLine("			<film_iso>" + iso.ToString(CultureInfo.InvariantCulture)  + "</film_iso>");
-			// The path string is written exactly as given, while the two numbers are formatted in
-			// invariant culture.
-			tw.WriteLine("			<response_function_path>" + response + "</response_function_path>");
+			// The path string is escaped for XML, while the two numbers are formatted in invariant
+			// culture.
+			tw.WriteLine("			<response_function_path>" + SerialisationUtils.serialiseStringXml(response) + "</response_function_path>");
 			tw.WriteLine("		</camera>");
 			tw.WriteLine("	</tonemapping>");
 		}

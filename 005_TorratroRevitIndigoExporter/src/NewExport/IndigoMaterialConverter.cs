@@ -521,9 +521,9 @@ def eval() real :
 
             //==== Advanced property ====
             int masonry_application_mode = AssetUtils.getIntAssetByName(ctx.mat_appearance, "masonrycmu_application", 0);
-            // Mode 1 gives 120, the value 850 gives 8, and every other value gives 0; mode 2
-            // returns a diffuse material below, so its 0 is never used.
-            float exponent = masonry_application_mode == 850 ? 8 : masonry_application_mode == 1 ? 120 : 0;
+            // Mode 0 gives 8, mode 1 gives 120, and every other value gives 0; mode 2 returns a
+            // diffuse material below, so its 0 is never used.
+            float exponent = masonry_application_mode == 0 ? 8 : masonry_application_mode == 1 ? 120 : 0;
 
             // Mode 2 returns a diffuse material with no exponent; the pattern map is still used as
             // bump.

@@ -73,15 +73,19 @@ namespace Torratro.Revit.IndigoExporter.NewExport
 			ViewSet renderableViews = RevigoUtils.GetAllViewsRenderableViews(commandData.Application.ActiveUIDocument.Document);
 			// Stops before any processing when the document has no renderable 3D views.
 			if (renderableViews.Size == 0)
+			{
+				form.Close();
 				throw new Exception("No 3D views found in the Document.");
+			}
 
 			View3D view = null;
 
-			// Leaves view at the first view whose name matches cameraName, or at the last view
-			// when none matches, which differs from GetSelectedView's fallback to the first view.
+			// Leaves view at the first view whose name matches cameraName, or at the first view
+			// when none matches, as GetSelectedView does.
 			foreach (View3D cam in renderableViews)
 			{
-				view = cam;
+				if (view == null || cam.Name.Equals(settings.cameraName))
+					view = cam;
 				if (cam.Name.Equals(settings.cameraName))
 					break;
 			}
