@@ -204,7 +204,7 @@ namespace Torratro.Revit.IndigoExporter
 			
 			// The write order below is the file layout, so any change to it changes the format
 			// that FORMAT_VERSION labels.
-			BinaryWriter writer = new BinaryWriter(File.Open(mPath, FileMode.OpenOrCreate));
+			BinaryWriter writer = new BinaryWriter(File.Open(mPath, FileMode.Create));
 
 			//write magic number
 			writer.Write(MAGIC_NUMBER);

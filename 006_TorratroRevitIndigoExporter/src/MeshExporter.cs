@@ -244,9 +244,8 @@ namespace Torratro.Revit.IndigoExporter
 				}
 
 				// The combined mesh and its model are written only when at least one triangle was
-				// added. Write failures are swallowed here. Any other exception from the walk is
-				// rethrown as an ErrorMessageException carrying the message, source and stack
-				// trace.
+				// added. A write failure, like any other exception from the walk, is rethrown as
+				// an ErrorMessageException carrying the message, source and stack trace.
 				if (iModel.mesh.triangleCount() > 0)
 				{
 					try
@@ -257,6 +256,7 @@ namespace Torratro.Revit.IndigoExporter
 					}
 					catch (Exception)
 					{
+						throw;
 					}
 				}
 			}
@@ -447,7 +447,7 @@ namespace Torratro.Revit.IndigoExporter
 							else
 								material_id = default_mesh_material_id;
 
-							RevigoMaterial r_Material = ExportRevigoMaterial(default_mesh_material_id); //overmapping of default family mesh materials
+							RevigoMaterial r_Material = ExportRevigoMaterial(material_id);
 
                             //Export Parameter like "LightMesh" must be used
                             if (RevigoUtils.IsCategoryOfBuiltInType(parentCategory, BuiltInCategory.OST_LightingFixtures) &&

@@ -59,6 +59,30 @@ namespace Revigo.Tests
 		}
 
 		[Fact]
+		public void ALinearSphericalLampIsAPlaneWithNoProfileAndItsIesFileIsPlainText()
+		{
+			string model = Host.Model();
+			Host.AddLamp(model, "<parameter name=\"LIGHT_DISTRIBUTION\">Line+Spherical</parameter><parameter name=\"IES_FILE_NAME\">lamp.ies</parameter><parameter name=\"TYPE_NAME\">Lamp</parameter>");
+
+			Assert.Contains("Indigo: 0 missing files", Host.Click("001", model, "Render with Indigo"));
+			string scene = File.ReadAllText(Path.Combine(Path.GetDirectoryName(model), "IndigoForRevit", "scene.igs"));
+			Assert.DoesNotContain("<ies_profile>", scene);
+			Assert.DoesNotContain("<sphere>", scene);
+			Assert.Equal("Lamp\n", File.ReadAllText(Path.Combine(Path.GetDirectoryName(model), "IndigoForRevit", "lamp.ies")));
+		}
+
+		[Fact]
+		public void AGlassMaterialWhoseNameHoldsAnAmpersandIsRendered()
+		{
+			string model = Host.Model();
+			File.WriteAllText(model, File.ReadAllText(model).Replace("name=\"Glass\"", "name=\"Glass &amp; Co\""));
+
+			string output = Host.Click("001", model, "Render with Indigo");
+			Assert.Contains("material Glass & Co: specular", output);
+			Assert.Contains("Indigo: 0 missing files", output);
+		}
+
+		[Fact]
 		public void AMaterialEditSavedWithOkIsUsedByTheNextRenderAndCancelStoresNothing()
 		{
 			string model = Host.Model();
@@ -77,7 +101,7 @@ namespace Revigo.Tests
 			string package = Path.Combine(Path.GetDirectoryName(model), "Oak" + Guid.NewGuid().ToString("N") + ".pigm");
 			using (ZipArchive zip = ZipFile.Open(package, ZipArchiveMode.Create))
 			using (StreamWriter igm = new StreamWriter(zip.CreateEntry("oak.igm").Open()))
-				igm.Write("<scenedata><material><name>Oak</name><phong><exponent><constant>100</constant></exponent></phong></material></scenedata>");
+				igm.Write("<scenedata><!-- oak --><material><name>Oak</name><phong><exponent><constant>100</constant></exponent></phong></material></scenedata>");
 			Assert.Contains("Result: Succeeded", Host.Click("001", model, "Edit Materials", "select materialsList=Glass; select cbxMaterialType=External; set txtMaterialFile=" + package + "; click btnOK"));
 
 			string output = Host.Click("001", model, "Render with Indigo");

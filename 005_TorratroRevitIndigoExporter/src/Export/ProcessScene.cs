@@ -269,10 +269,10 @@ namespace Torratro.Revit.IndigoExporter.Export
 				lightsWriter.WriteLine("<light_source>");
 				
 				//Light name
-				lightsWriter.WriteLine("<light_name>" + fxture.Name + "</light_name>");
+				lightsWriter.WriteLine("<light_name>" + Utils.SerialisationUtils.serialiseStringXml(fxture.Name) + "</light_name>");
 				
 				//FamilyName
-				lightsWriter.WriteLine("<light_family_name>" + fxture.Family.Name + "</light_family_name>");
+				lightsWriter.WriteLine("<light_family_name>" + Utils.SerialisationUtils.serialiseStringXml(fxture.Family.Name) + "</light_family_name>");
 				
 				// Defaults used when the type lacks the temperature or the luminous flux
 				// parameter.

@@ -50,7 +50,7 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 		{
 			String str = "<medium>\n";
 			str += "	<uid>" + UniqueID + "</uid>";
-			str += "	<name>" + name + "</name>\n";
+			str += "	<name>" + Utils.SerialisationUtils.serialiseStringXml(name) + "</name>\n";
 			str += "	<precedence>" + Precedence + "</precedence>\n";
 			str += "	<basic>\n";
 			str += "		<ior>" + IOR.ToString(CultureInfo.InvariantCulture) + "</ior>\n";

@@ -465,7 +465,7 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
             s += "</transparent>\n"; //pass true for transparent false for opaque
             // The material links to its medium only through this name, which is written as-is,
             // without the conversion applied to the material name.
-            s += "\t\t<internal_medium_name>" + medium.name + "</internal_medium_name>\n";
+            s += "\t\t<internal_medium_name>" + Utils.SerialisationUtils.serialiseStringXml(medium.name) + "</internal_medium_name>\n";
             if (bump != null)
                 s += "\t\t<bump>\n" + bump.XML() + "\t\t</bump>\n";
             if (disp != null)
@@ -555,7 +555,7 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
             // exponent is written before the medium reference, matching the order in which XML()
             // reads the fields.
             s += "\t\t<exponent>\n" + exponent.XML() + "\t\t</exponent>\n";
-            s += "\t\t<internal_medium_name>" + medium.name + "</internal_medium_name>\n";
+            s += "\t\t<internal_medium_name>" + Utils.SerialisationUtils.serialiseStringXml(medium.name) + "</internal_medium_name>\n";
             if (bump != null)
                 s += "\t\t<bump>\n" + bump.XML() + "\t\t</bump>\n";
             if (disp != null)

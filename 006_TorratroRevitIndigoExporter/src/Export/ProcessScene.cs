@@ -296,9 +296,9 @@ namespace Torratro.Revit.IndigoExporter.Export
 				FamilySymbol sym = symbol_iter.Current as FamilySymbol;
 				
 				ies_output.WriteLine("<light_source>");
-				ies_output.WriteLine("<light_name>" + sym.Name + "</light_name>");
+				ies_output.WriteLine("<light_name>" + SerialisationUtils.serialiseStringXml(sym.Name) + "</light_name>");
 				
-				ies_output.WriteLine("<light_family_name>" + sym.Family.Name + "</light_family_name>");
+				ies_output.WriteLine("<light_family_name>" + SerialisationUtils.serialiseStringXml(sym.Family.Name) + "</light_family_name>");
 				
 				// Fallbacks used when the type lacks the parameter: 3000 for flux and 6500 for
 				// temperature.
@@ -370,7 +370,7 @@ namespace Torratro.Revit.IndigoExporter.Export
 								byte[] unicodeBytes = unicode.GetBytes(rfa_profile);
  
 								Encoding ascii = Encoding.ASCII;
-								string rfa_profile_ascii = ascii.GetString(unicodeBytes);
+								string rfa_profile_ascii = ascii.GetString(Encoding.Convert(unicode, ascii, unicodeBytes));
 								
 								// The profile goes to a file named by the IES parameter inside
 								// exportPath, replacing any file of that name.

@@ -50,9 +50,9 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 			// required field.
 			s += "\t\t<exponent>\n" + exponent.XML() + "\t\t</exponent>\n";
 
-			// The material links to its medium only through this name, so it must be identical to
-			// the name written in medium.XML() above.
-			s += "\t\t<internal_medium_name>" + medium.name + "</internal_medium_name>\n";
+			// The material links to its medium only through this name, escaped as it is in
+			// medium.XML() above, so the two must stay identical.
+			s += "\t\t<internal_medium_name>" + SerialisationUtils.serialiseStringXml(medium.name) + "</internal_medium_name>\n";
 
 			if (bump != null)
 				s += "\t\t<bump>\n" + bump.XML() + "\t\t</bump>\n";

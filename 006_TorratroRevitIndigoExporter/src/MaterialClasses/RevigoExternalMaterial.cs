@@ -51,6 +51,8 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses {
                     // elements exist, the last one keeps the material's own uid.
                     int actualMaterialNodeNumber = -1;
                     for (XmlNode node = sceneDataNode.FirstChild; node != null; node = node.NextSibling) { // we assume one material per file
+                        if (node.NodeType != XmlNodeType.Element)
+                            continue;
                         if (node.Name.ToLower() == "material") {
                             foreach (XmlNode matLayer in node.ChildNodes) {
                                 foreach (XmlNode textureNode in matLayer.ChildNodes) {

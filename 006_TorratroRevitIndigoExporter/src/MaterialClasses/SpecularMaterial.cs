@@ -56,9 +56,9 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 			else				s+="false";
 			s += "</transparent>\n";
 
-			// The name is written as it stands, without the XML escaping applied to the material
-			// name, and it has to match the name inside the medium element written above.
-			s += "\t\t<internal_medium_name>" + medium.name + "</internal_medium_name>\n";
+			// The name is escaped as the material name is, and it has to match the name inside
+			// the medium element written above.
+			s += "\t\t<internal_medium_name>" + SerialisationUtils.serialiseStringXml(medium.name) + "</internal_medium_name>\n";
 
 			if (bump != null)
 				s += "\t\t<bump>\n" + bump.XML() + "\t\t</bump>\n";

@@ -93,7 +93,8 @@ namespace Torratro.Revit.IndigoExporter.NewExport
 
         public override bool Equals(object obj)
         {
-            return this == (SceneNodeUID)obj;
+            SceneNodeUID other = obj as SceneNodeUID;
+            return (object)other != null && this == other;
         }
     }
     class IndigoSceneFileExporter
@@ -147,11 +148,11 @@ namespace Torratro.Revit.IndigoExporter.NewExport
             if (allViews.Size == 0) throw new Exception("No 3D views found in the Document.");
 
             View3D curView = null;
-            // curView ends on the view whose name equals cameraName, or on the last view in the
-            // set when no name matches.
+            // curView ends on the view whose name equals cameraName, or on the first view in the
+            // set when no name matches, as GetSelectedView does.
             foreach (View3D myView in allViews)
             {
-                curView = myView;
+                if (curView == null || myView.Name.Equals(settings.cameraName)) curView = myView;
                 if (myView.Name.Equals(settings.cameraName)) break;
             }
 

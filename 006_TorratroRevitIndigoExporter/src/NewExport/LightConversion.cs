@@ -21,8 +21,8 @@ namespace Torratro.Revit.IndigoExporter.NewExport
 		{
 			// Get distribution from light type parameter.
 			string dist_str = ParameterUtils.GetStringParameter(light_symbol, BuiltInParameter.LIGHT_DISTRIBUTION, "Point+Spot");
-			// The distribution text is a '+'-joined pair: the fallback "Point+Spot" splits into
-			// two parts and becomes a spot, while a single word such as "Point" becomes distant.
+			// The distribution text is a '+'-joined pair of shape and distribution: the fallback
+			// "Point+Spot" becomes a spot, while a single word such as "Point" becomes distant.
 			string[] strings = dist_str.Split('+');
 			const int point = 0;
 			const int spot = 1;
@@ -35,10 +35,10 @@ namespace Torratro.Revit.IndigoExporter.NewExport
 			}
 			else
 			{
-				// Both branches give the point area type, so lights read here take the spherical
-				// case in ConvertLightSource.
-				light_object_area_type = point;
-				distribution = spot;
+				// A line or rectangle takes the plane of width by length in ConvertLightSource;
+				// Spot and Photometric Web take their profiles, other distributions none.
+				light_object_area_type = strings[0] == "Line" || strings[0] == "Rectangle" ? 1 : point;
+				distribution = strings[1] == "Spot" ? spot : strings[1] == "Photometric Web" ? 3 : point;
 			}
 			
 			// Get Linear Distribution parameters
