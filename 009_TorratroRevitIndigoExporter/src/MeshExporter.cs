@@ -93,10 +93,16 @@ namespace Torratro.Revit.IndigoExporter
 			tw.WriteLine("<?xml version=\"1.0\" encoding=\"utf-8\"?>");
 			tw.WriteLine("<scenedata>");
 
-			this.ExportMeshes();	
+			try
+			{
+				this.ExportMeshes();	
 
-			tw.WriteLine("</scenedata>");
-			tw.Close();
+				tw.WriteLine("</scenedata>");
+			}
+			finally
+			{
+				tw.Close();
+			}
 		}
 
 
@@ -172,6 +178,7 @@ namespace Torratro.Revit.IndigoExporter
 					}
 					catch (Exception)
 					{
+						throw;
 					}
                 }
 			}

@@ -65,11 +65,11 @@ namespace Torratro.Revit.IndigoExporter
                 installDir = revigoRegKey.GetValue("InstallDirectory", "").ToString();
             }
 
-            // A backslash is appended even when the value is missing, giving "\", which
-            // Directory.Exists resolves against the current drive root.
+            // A backslash is appended to the value; a missing value, which leaves a lone backslash,
+            // is refused.
             installDir += "\\";
 
-            if (!Directory.Exists(installDir))
+            if (installDir == "\\" || !Directory.Exists(installDir))
                 throw new Exception("The Revigo installation directory was not found.");
 
             return installDir;

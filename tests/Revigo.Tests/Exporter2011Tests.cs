@@ -96,5 +96,16 @@ namespace Revigo.Tests
 
 			Assert.Contains(expected, Click(model, "Material Inspector", "dump; close"));
 		}
+
+		[Fact]
+		public void AGlassMaterialWhoseNameHoldsAnAmpersandIsRendered()
+		{
+			string model = Host.Model();
+			File.WriteAllText(model, File.ReadAllText(model).Replace("name=\"Glass\"", "name=\"Glass &amp; Co\""));
+
+			string output = Host.Click("007", model, "Render with Indigo");
+			Assert.Contains("material Glass & Co: specular", output);
+			Assert.Contains("Indigo: 0 missing files", output);
+		}
 	}
 }

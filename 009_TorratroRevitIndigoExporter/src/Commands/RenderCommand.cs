@@ -63,16 +63,17 @@ namespace Torratro.Revit.IndigoExporter.Commands
 
 				if (views.Size == 0)
 				{
+					progressForm.Close();
 					MessageBox.Show("No 3D views found in the Document.");
 					return Result.Failed;
 				}
 
 				View3D selectView = null;
-				// If no view matches the saved camera name, the loop ends on the last renderable
-				// view, which is then exported.
+				// If no view matches the saved camera name, the first renderable view is exported.
 				foreach (View3D view in views)
 				{
-					selectView = view;
+					if (selectView == null || view.Name.Equals(renderSettings.cameraName))
+						selectView = view;
 					if (view.Name.Equals(renderSettings.cameraName))
 					{
 						break;

@@ -710,13 +710,14 @@ namespace Torratro.Revit.IndigoExporter.Forms
 					//Caching a very important string that tells is how deep down into the external material hierarchy
 					//the root material is (the actual material (probably?) which is selected in the drop-down of Indigo that the user should choose)
 					//All this hassle because we need to tell exactly that in the .igm format.
-					externalMaterialRootName = findRootMaterial(directory + fileName);
-					// An empty root name aborts here, before the material type, file path or
-					// preview change.
-					if (externalMaterialRootName == "")
+					string rootName = findRootMaterial(directory + fileName);
+					// An empty root name aborts here, before the cached root name, material type,
+					// file path or preview change.
+					if (rootName == "")
 					{
 						throw new Exception("Could not find the root material name of the selected external material.");
 					}
+					externalMaterialRootName = rootName;
 
 
                     //After we've decompressed the files and found the root material, we chance the UI to 
@@ -865,11 +866,12 @@ namespace Torratro.Revit.IndigoExporter.Forms
 			
 				if (result == DialogResult.OK)
 				{
-					externalMaterialRootName = findRootMaterial(openFileDialog1.FileName);
-					if (externalMaterialRootName == "")
+					string rootName = findRootMaterial(openFileDialog1.FileName);
+					if (rootName == "")
 					{
 						throw new Exception("Could not find the root material name of the selected external material.");
 					}
+					externalMaterialRootName = rootName;
 					txtMaterialFile.Text = openFileDialog1.FileName;
 					TryGetAspectRatioForExternalMat();
 				}

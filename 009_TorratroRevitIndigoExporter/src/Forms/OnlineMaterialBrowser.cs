@@ -53,7 +53,9 @@ namespace Torratro.Revit.IndigoExporter.Forms
         
         private void XMLOpenReadCompleted(object sender, OpenReadCompletedEventArgs e)
         {
-            if(!e.Cancelled)
+            if (!e.Cancelled && e.Error != null)
+                RevigoUtils.ErrorMessage(e.Error.Message, "");
+            else if(!e.Cancelled)
             {
                 Stream resultsStream = e.Result;
                 System.Xml.XmlTextReader textReader = new System.Xml.XmlTextReader(resultsStream);
@@ -68,14 +70,21 @@ namespace Torratro.Revit.IndigoExporter.Forms
         {
             if (!e.Cancelled)
             {
-                Stream resultsStream = e.Result;
-                // A material's control is added to the panel only after its preview has loaded, so
-                // entries appear in list order, one by one.
-                onlineMaterials[currentPreviewDL].previewPicture.Image = new Bitmap(resultsStream);
-                flowMaterials.Controls.Add(onlineMaterials[currentPreviewDL]);
-                if (flowMaterials.Controls.Count == 1)
+                try
                 {
-                    flowMaterials.Controls[0].Focus();
+                    Stream resultsStream = e.Result;
+                    // A material's control is added to the panel only after its preview has
+                    // loaded, so entries appear in list order, one by one; a material whose preview
+                    // failed or is no image is left out.
+                    onlineMaterials[currentPreviewDL].previewPicture.Image = new Bitmap(resultsStream);
+                    flowMaterials.Controls.Add(onlineMaterials[currentPreviewDL]);
+                    if (flowMaterials.Controls.Count == 1)
+                    {
+                        flowMaterials.Controls[0].Focus();
+                    }
+                }
+                catch (Exception)
+                {
                 }
                 // Advance the index before chaining, so DownloadImage picks up the next material.
                 // The chain ends after the last one.

@@ -93,7 +93,7 @@ namespace Torratro.Revit.IndigoExporter.Forms
 			this.settings = settings_;
 
 			// Populate listbox of dpi options for print resolution
-			cbxDPI.Items.Add(new DpiItem("75 DPI", 72.0));
+			cbxDPI.Items.Add(new DpiItem("75 DPI", 75.0));
 			cbxDPI.Items.Add(new DpiItem("150 DPI", 150.0));
 			cbxDPI.Items.Add(new DpiItem("200 DPI", 200.0));
 			cbxDPI.Items.Add(new DpiItem("300 DPI", 300.0));

@@ -444,7 +444,7 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 				xmlString += "false";
 			xmlString += "</transparent>\n";
 
-			xmlString += "\t\t<internal_medium_name>" + this.medium.name + "</internal_medium_name>\n";
+			xmlString += "\t\t<internal_medium_name>" + MaterialExportHelpers.convertMaterialName(this.medium.name) + "</internal_medium_name>\n";
 
 			if (bump != null)
 				xmlString += "\t\t<bump>\n" + bump.XML() + "\t\t</bump>\n";
@@ -513,7 +513,7 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 			}
 
 			xmlString += "\t\t<exponent>\n" + exponent.XML() + "\t\t</exponent>\n";
-			xmlString += "\t\t<internal_medium_name>" + this.medium.name + "</internal_medium_name>\n";
+			xmlString += "\t\t<internal_medium_name>" + MaterialExportHelpers.convertMaterialName(this.medium.name) + "</internal_medium_name>\n";
 
 			if (bump != null)
 				xmlString += "\t\t<bump>\n" + bump.XML() + "\t\t</bump>\n";

@@ -309,7 +309,7 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 		public string XML()
 		{
 			string xmlString = "<medium>\n";
-			xmlString += "\t<name>" + name + "</name>\n";
+			xmlString += "\t<name>" + MaterialExportHelpers.convertMaterialName(name) + "</name>\n";
 			xmlString += "\t<precedence>" + Precedence.ToString() + "</precedence>\n";
 			xmlString += "\t<basic>\n";
 			xmlString += "\t\t<ior>" + IOR.ToString() + "</ior>\n";

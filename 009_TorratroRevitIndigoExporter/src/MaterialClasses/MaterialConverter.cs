@@ -100,7 +100,7 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 
         public RevigoMaterial ConvertMaterial(Autodesk.Revit.DB.Material mat)
         {
-            string lib_name = mat.RenderAppearance.LibraryName;
+            string lib_name = mat.RenderAppearance != null ? mat.RenderAppearance.LibraryName : "";
 
             Dictionary<string, MaterialInformation> dict;
             // Parse the library on first use only. If the parser yields null, dict stays null and
