@@ -45,5 +45,15 @@ namespace Revigo.Tests
 			Assert.Contains("tonemapping camera ev_adjust=0 film_iso=300 response_function_path=data/camera_response_functions/", output);
 			Assert.Contains("Indigo: 0 missing files", output);
 		}
+
+		[Fact]
+		public void ALampsCachedPhotometricProfileIsWrittenAsPlainText()
+		{
+			string model = Host.Model();
+			Host.AddLamp(model, "<parameter name=\"FBX_LIGHT_PHOTOMETRIC_FILE\">lamp.ies</parameter><parameter name=\"FBX_LIGHT_PHOTOMETRIC_FILE_CACHE\">IESNA:LM-63-2002</parameter>");
+
+			Assert.Contains("Indigo: 0 missing files", Host.Click("004", model, "Render with Indigo"));
+			Assert.Equal("IESNA:LM-63-2002\n", File.ReadAllText(Path.Combine(Path.GetDirectoryName(model), "revigo", "lamp.ies")));
+		}
 	}
 }

@@ -79,11 +79,12 @@ namespace Torratro.Revit.IndigoExporter.Commands
 
                 View3D sceneView = null;
 
-                // Falls back to the last renderable view when none matches the saved camera name;
+                // Falls back to the first renderable view when none matches the saved camera name;
                 // stops early on the first match.
                 foreach (View3D view in allViews)
                 {
-                    sceneView = view;
+                    if (sceneView == null || view.Name.Equals(settings.cameraName))
+                        sceneView = view;
                     if (view.Name.Equals(settings.cameraName))
                         break;
                 }

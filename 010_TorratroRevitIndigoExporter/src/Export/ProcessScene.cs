@@ -274,9 +274,9 @@ namespace Torratro.Revit.IndigoExporter.Export
 
 				lfxml.WriteLine("<light_source>");
 
-				// Names are written without XML escaping.
-				lfxml.WriteLine("<light_name>" + fs.Name + "</light_name>");
-				lfxml.WriteLine("<light_family_name>" + fs.Family.Name + "</light_family_name>");
+				// Names are written with XML escaping.
+				lfxml.WriteLine("<light_name>" + System.Security.SecurityElement.Escape(fs.Name) + "</light_name>");
+				lfxml.WriteLine("<light_family_name>" + System.Security.SecurityElement.Escape(fs.Family.Name) + "</light_family_name>");
 
 				// These defaults are used when the type has no flux or colour-temperature
 				// parameter.
@@ -327,14 +327,13 @@ namespace Torratro.Revit.IndigoExporter.Export
 					// An IES file is written, and <ies_path> emitted, only when the cache holds
 					// text. Otherwise the fixture keeps just its name, temperature, flux and
 					// colour.
-					if (parT != null && parT.AsString().Length > 0)
+					if (parT != null && !String.IsNullOrEmpty(parT.AsString()))
 					{
 						String iesCont = parT.AsString();
-						// This takes the UTF-16 bytes of the cached text and reads them back as
-						// ASCII. Each character therefore becomes two bytes, so ASCII text comes
-						// out with a zero byte after every character.
+						// This converts the UTF-16 bytes of the cached text to ASCII, so the file
+						// holds one byte per character.
 						byte[] utf16Bytes = Encoding.Unicode.GetBytes(iesCont);
-						iesCont = Encoding.ASCII.GetString(utf16Bytes);
+						iesCont = Encoding.ASCII.GetString(Encoding.Convert(Encoding.Unicode, Encoding.ASCII, utf16Bytes));
 						TextWriter iesFile = new StreamWriter(exportPath + iesName, false, Encoding.ASCII);
 						iesFile.WriteLine(iesCont);
 						iesFile.Close();
