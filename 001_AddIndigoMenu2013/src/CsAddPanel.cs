@@ -87,6 +87,7 @@ namespace AddIndigoMenu2013
                 // The empty default keeps a missing value from returning null, so ToString never
                 // runs on null.
                 installpath = skey.GetValue("InstallDirectory", "").ToString();
+                skey.Close();
             }
             // Appending the separator lets callers concatenate file names directly; an empty or
             // missing value becomes exactly "\\", which the next check treats as not installed.

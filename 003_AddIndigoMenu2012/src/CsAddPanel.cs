@@ -121,6 +121,7 @@ namespace AddIndigoMenu2012
 			{
 				// A missing key or value leaves dirPath empty, which is reported as not installed.
 				dirPath = key.GetValue("InstallDirectory", "").ToString();
+				key.Close();
 			}
 
 			// Emptiness is checked before the separator is appended, because afterwards an empty

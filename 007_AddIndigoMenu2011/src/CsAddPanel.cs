@@ -110,6 +110,7 @@ namespace AddIndigoMenu2011
             if (regKey != null)
             {
                 installDirectory = regKey.GetValue("InstallDirectory", "").ToString();
+                regKey.Close();
             } //if regKey exists, installDirectory = regKey.InstallDirectory
             
             // The separator is appended unconditionally, so a missing or empty registry value
