@@ -63,6 +63,7 @@ namespace Torratro.Revit.IndigoExporter
             if (revigoRegKey != null)
             {
                 installDir = revigoRegKey.GetValue("InstallDirectory", "").ToString();
+                revigoRegKey.Close();
             }
 
             // A backslash is appended to the value; a missing value, which leaves a lone backslash,
@@ -82,6 +83,7 @@ namespace Torratro.Revit.IndigoExporter
             if (revigoRegKey != null)
             {
                 installDir = revigoRegKey.GetValue("InstallDirectory", "").ToString();
+                revigoRegKey.Close();
             }
 
             // Unlike GetRevigoPath, no backslash is added, so callers get the path exactly as
