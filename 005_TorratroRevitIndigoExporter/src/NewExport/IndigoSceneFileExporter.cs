@@ -42,13 +42,13 @@ namespace Torratro.Revit.IndigoExporter.NewExport
 			View3D outView = GetSelectedView(commandData, settings);
 
 			// Now let's choose the old export
-			OldExport(commandData);
+			OldExport(commandData, outView);
 
 			// Launch Indigo with the exported scene
 			RenderSceneInIndigo(settings, RevigoConstants.Export_Temp_Dir + "\\scene.igs");
 		}
 
-		private static void OldExport(ExternalCommandData commandData)
+		private static void OldExport(ExternalCommandData commandData, View3D view)
 		{
 			// Makes numbers written during the export use '.' as decimal separator; the culture
 			// stays changed on this thread after the method returns.
@@ -76,18 +76,6 @@ namespace Torratro.Revit.IndigoExporter.NewExport
 			{
 				form.Close();
 				throw new Exception("No 3D views found in the Document.");
-			}
-
-			View3D view = null;
-
-			// Leaves view at the first view whose name matches cameraName, or at the first view
-			// when none matches, as GetSelectedView does.
-			foreach (View3D cam in renderableViews)
-			{
-				if (view == null || cam.Name.Equals(settings.cameraName))
-					view = cam;
-				if (cam.Name.Equals(settings.cameraName))
-					break;
 			}
 
 			// Start processing the scene

@@ -105,7 +105,7 @@ namespace Torratro.Revit.IndigoExporter.NewExport
             Document pDoc = commandData.Application.ActiveUIDocument.Document;
             View3D selectedView = GetSelectedView(commandData, settings);
 
-            OldExport(commandData);
+            OldExport(commandData, selectedView);
 
 
             // scene.igs is expected in the same Export_Temp_Dir that OldExport hands to
@@ -113,7 +113,7 @@ namespace Torratro.Revit.IndigoExporter.NewExport
             RenderSceneInIndigo(settings, RevigoConstants.Export_Temp_Dir + "\\scene.igs");
         }
 
-        private static void OldExport(Autodesk.Revit.UI.ExternalCommandData commandData)
+        private static void OldExport(Autodesk.Revit.UI.ExternalCommandData commandData, View3D curView)
         {
             // Sets the current thread to invariant culture so numbers formatted during the export
             // use '.' as the decimal mark; the setting stays on this thread after the method
@@ -146,15 +146,6 @@ namespace Torratro.Revit.IndigoExporter.NewExport
             ViewSet allViews = RevigoUtils.GetAllViewsRenderableViews(commandData.Application.ActiveUIDocument.Document);
             // An empty view set aborts before anything is written.
             if (allViews.Size == 0) throw new Exception("No 3D views found in the Document.");
-
-            View3D curView = null;
-            // curView ends on the view whose name equals cameraName, or on the first view in the
-            // set when no name matches, as GetSelectedView does.
-            foreach (View3D myView in allViews)
-            {
-                if (curView == null || myView.Name.Equals(settings.cameraName)) curView = myView;
-                if (myView.Name.Equals(settings.cameraName)) break;
-            }
 
             ProcessScene myProcessScene = new ProcessScene();
             string dir = RevigoConstants.Export_Temp_Dir + "\\";
