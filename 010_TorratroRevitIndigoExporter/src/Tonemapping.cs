@@ -91,7 +91,7 @@ namespace Torratro.Revit.IndigoExporter
             tw.WriteLine("\t\t<camera>");
             tw.WriteLine("\t\t\t<ev_adjust>" + ev.ToString() + "</ev_adjust>");
             tw.WriteLine("\t\t\t<film_iso>" + iso.ToString() + "</film_iso>");
-            tw.WriteLine("\t\t\t<response_function_path>" + System.Security.SecurityElement.Escape(response) + "</response_function_path>");
+            tw.WriteLine("\t\t\t<response_function_path>" + MaterialClasses.MaterialExportHelpers.convertMaterialName(response) + "</response_function_path>");
             tw.WriteLine("\t\t</camera>");
             tw.WriteLine("\t</tonemapping>");
         }

@@ -274,9 +274,9 @@ namespace Torratro.Revit.IndigoExporter.Export
 
 				lfxml.WriteLine("<light_source>");
 
-				// Names are written with XML escaping.
-				lfxml.WriteLine("<light_name>" + System.Security.SecurityElement.Escape(fs.Name) + "</light_name>");
-				lfxml.WriteLine("<light_family_name>" + System.Security.SecurityElement.Escape(fs.Family.Name) + "</light_family_name>");
+				// Names are wrapped in CDATA, so markup characters in them are not parsed.
+				lfxml.WriteLine("<light_name>" + MaterialClasses.MaterialExportHelpers.convertMaterialName(fs.Name) + "</light_name>");
+				lfxml.WriteLine("<light_family_name>" + MaterialClasses.MaterialExportHelpers.convertMaterialName(fs.Family.Name) + "</light_family_name>");
 
 				// These defaults are used when the type has no flux or colour-temperature
 				// parameter.
