@@ -19,30 +19,29 @@ namespace AddIndigoMenu2012
 
 		public Result OnStartup(UIControlledApplication application)
 		{
-			string dllPath;
+			string installPath;
 			// Returning Failed before any panel is created means no buttons point at a DLL that
 			// cannot be located; the warning has already been shown.
-			bool found = GetRevigoPath(out dllPath);
-			if(!found)
+			if(!GetRevigoPath(out installPath))
 			{
-				return Autodesk.Revit.UI.Result.Failed;
+				return Result.Failed;
 			}
 
 			RibbonPanel ribbonPanel = application.CreateRibbonPanel(INDIGO_RIBBON_NAME);
 
 			//Create a push button: EditMaterials2012
-			PushButtonData pbData = new PushButtonData(
+			PushButtonData pbEditData = new PushButtonData(
 				"Edit Materials",
 				"Edit Materials",
-				dllPath + "revigo2012.dll",
+				installPath + "revigo2012.dll",
 				"Torratro.Revit.IndigoExporter.Commands.MaterialsCommand");
 			// The class name in PushButtonData must match a command type inside revigo2012.dll, or
 			// the button fails only when pressed.
-			PushButton pbEdit = ribbonPanel.AddItem(pbData) as PushButton;
+			PushButton pbEdit = ribbonPanel.AddItem(pbEditData) as PushButton;
 			pbEdit.ToolTip = "Edit the materials in the scene.";
 
 			{
-				Uri uriImage = new Uri(dllPath + @"RevigoFiles\materials32.png");
+				Uri uriImage = new Uri(installPath + @"RevigoFiles\materials32.png");
 				BitmapImage largeImage = new BitmapImage(uriImage);
 				pbEdit.LargeImage = largeImage;
 				// The same 32-pixel image serves both sizes.
@@ -52,12 +51,12 @@ namespace AddIndigoMenu2012
 			PushButtonData pbMaterialInspectorData = new PushButtonData(
 				"Material Inspector",
 				"Material Inspector",
-				dllPath + "revigo2012.dll",
+				installPath + "revigo2012.dll",
 				"Torratro.Revit.IndigoExporter.Commands.MaterialInspectorCommand");
 
 			PushButton pbMaterialInspector = ribbonPanel.AddItem(pbMaterialInspectorData) as PushButton;
 			pbMaterialInspector.ToolTip = "Show all materials applied to the selected Element(s).";
-			Uri uriMaterialInspectorImage = new Uri(dllPath + @"RevigoFiles\materialinspector32.png");
+			Uri uriMaterialInspectorImage = new Uri(installPath + @"RevigoFiles\materialinspector32.png");
 			BitmapImage materialInspectorImage = new BitmapImage(uriMaterialInspectorImage);
 			pbMaterialInspector.LargeImage = materialInspectorImage;
 			pbMaterialInspector.Image = materialInspectorImage;
@@ -68,16 +67,16 @@ namespace AddIndigoMenu2012
 
 
 			//Create a push button: EditRenderSettings2012
-			PushButtonData pbData2 = new PushButtonData(
+			PushButtonData pbSettingsData = new PushButtonData(
 				"Edit Render Settings",
 				"Edit Render Settings",
-				dllPath + "revigo2012.dll",
+				installPath + "revigo2012.dll",
 				"Torratro.Revit.IndigoExporter.Commands.SettingsCommand");
-			PushButton pbSettings = ribbonPanel.AddItem(pbData2) as PushButton;
+			PushButton pbSettings = ribbonPanel.AddItem(pbSettingsData) as PushButton;
 			pbSettings.ToolTip = "Edit the render settings.";
 
 			{
-				Uri uriImage = new Uri(dllPath + @"RevigoFiles\rendersettings32.png");
+				Uri uriImage = new Uri(installPath + @"RevigoFiles\rendersettings32.png");
 				BitmapImage largeImage = new BitmapImage(uriImage);
 				pbSettings.LargeImage = largeImage;
 				pbSettings.Image = largeImage;
@@ -86,16 +85,16 @@ namespace AddIndigoMenu2012
 			ribbonPanel.AddSeparator();
 
 			//Create a push button: RenderWithIndigo2012
-			PushButtonData pbData3 = new PushButtonData(
+			PushButtonData pbRenderData = new PushButtonData(
 				"Render with Indigo",
 				"Render with Indigo",
-				dllPath + "revigo2012.dll",
+				installPath + "revigo2012.dll",
 				"Torratro.Revit.IndigoExporter.Commands.RenderCommand");
-			PushButton pbRenderButton = ribbonPanel.AddItem(pbData3) as PushButton;
+			PushButton pbRenderButton = ribbonPanel.AddItem(pbRenderData) as PushButton;
 			pbRenderButton.ToolTip = "Render the current Project with Indigo Renderer.";
 
 			{
-				Uri uriImage = new Uri(dllPath + @"RevigoFiles\indigo32.png");
+				Uri uriImage = new Uri(installPath + @"RevigoFiles\indigo32.png");
 				BitmapImage largeImage = new BitmapImage(uriImage);
 				pbRenderButton.LargeImage = largeImage;
 				pbRenderButton.Image = largeImage;
@@ -134,7 +133,7 @@ namespace AddIndigoMenu2012
 
 			if(noInstallDirectory || !System.IO.Directory.Exists(dirPath))
 			{
-				System.Windows.Forms.MessageBox.Show("The Revigo installation directory was not found, please reinstall.", "Revigo not found", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Warning);
+				MessageBox.Show("The Revigo installation directory was not found, please reinstall.", "Revigo not found", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				path = "";
 				return false;
 			}
