@@ -41,14 +41,14 @@ namespace AddIndigoMenu2014
 
             RibbonPanel ribbonPanel = application.CreateRibbonPanel(INDIGO_RIBBON_NAME);
 
-            PushButton editPushButton = ribbonPanel.AddItem(settingsButtonData) as PushButton;
-            editPushButton.ToolTip = "Edit the render settings of a project file (does not work in Families).";
+            PushButton settingsPushButton = ribbonPanel.AddItem(settingsButtonData) as PushButton;
+            settingsPushButton.ToolTip = "Edit the render settings of a project file (does not work in Families).";
             // The URI is absolute because it is built from the assembly folder, and the one bitmap
             // serves as both the large and the small image.
-            var editButtonIconUri = new System.Uri(revigoResourcesDirectory + @"\rendersettings32.png");
-            var editButtonBitmapImage = new System.Windows.Media.Imaging.BitmapImage(editButtonIconUri);
-            editPushButton.LargeImage = editButtonBitmapImage;
-            editPushButton.Image = editButtonBitmapImage;
+            var settingsButtonIconUri = new Uri(revigoResourcesDirectory + @"\rendersettings32.png");
+            var settingsButtonBitmapImage = new System.Windows.Media.Imaging.BitmapImage(settingsButtonIconUri);
+            settingsPushButton.LargeImage = settingsButtonBitmapImage;
+            settingsPushButton.Image = settingsButtonBitmapImage;
             ribbonPanel.AddSeparator();//Seperate panel button
 
             PushButtonData renderButtonData = new PushButtonData("Render with Indigo",
@@ -59,7 +59,7 @@ namespace AddIndigoMenu2014
             // Create push button 
             PushButton renderPushButton = ribbonPanel.AddItem(renderButtonData) as PushButton;
             renderPushButton.ToolTip = "Render the current Project with Indigo Renderer (does not work in Families).";
-            var renderButtonIconUri = new System.Uri(revigoResourcesDirectory + @"\indigo32.png");
+            var renderButtonIconUri = new Uri(revigoResourcesDirectory + @"\indigo32.png");
             var renderButtonBitmapImage = new System.Windows.Media.Imaging.BitmapImage(renderButtonIconUri);
             renderPushButton.LargeImage = renderButtonBitmapImage;
             renderPushButton.Image = renderButtonBitmapImage;

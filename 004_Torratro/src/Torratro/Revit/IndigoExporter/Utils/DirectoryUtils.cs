@@ -43,14 +43,14 @@ namespace Torratro.Revit.IndigoExporter.Utils
         public static void DeleteDirectoryAndCreate(string directory)
         {
             //Revit is sometimes locking the file - so we give it 5 tries 
-            int tryMaxTCount = 5;
+            int maxTryCount = 5;
             int tryCount = 0;
             if (Directory.Exists(directory))
             {
                 // Each pass tries one recursive delete and counts it whether or not it threw, so
                 // at most five attempts are made, and the loop ends early once the directory is
                 // gone.
-                while (Directory.Exists(directory) && tryCount < tryMaxTCount)
+                while (Directory.Exists(directory) && tryCount < maxTryCount)
                 {
                     try
                     {
@@ -79,10 +79,9 @@ namespace Torratro.Revit.IndigoExporter.Utils
     
         internal static string GetRevigoNativeAssemblyLocation()
         {
-            int bitness = SystemUtils.GetSystemBitness();
             // Chooses x64 only when GetSystemBitness returns 64; any other value, such as 32,
             // falls to x86.
-            if (bitness == 64)
+            if (SystemUtils.GetSystemBitness() == 64)
             {
                 return DirectoryUtils.GetRevigoBaseDirectory() + @"\x64";
             }
