@@ -27,65 +27,65 @@ namespace AddIndigoMenu2013
         public Result OnStartup(UIControlledApplication application)
         {
             //Get the directory of this dll
-            string assembly = DirectoryUtils.GetRevigoBaseDirectory();
+            string assemblyDirectory = DirectoryUtils.GetRevigoBaseDirectory();
             //Get the directory of the resources (icons) for the buttons
-            string resources = DirectoryUtils.GetRevigoResourcesDirectory();
+            string resourcesDirectory = DirectoryUtils.GetRevigoResourcesDirectory();
 
             //Create location of assembly
-            string dll = assembly + "\\revigo2013.dll";
+            string dll = assemblyDirectory + "\\revigo2013.dll";
 
-            //Create full class name with namespace
-            string fullClassName = "Torratro.Revit.IndigoExporter.Commands";
+            //Create the namespace of the command classes
+            string commandsNamespace = "Torratro.Revit.IndigoExporter.Commands";
 
             //Create a panel inside the Add-ins tab
             RibbonPanel panel = application.CreateRibbonPanel(INDIGO_RIBBON_NAME);
 
             //Add buttons
-            PushButtonData MaterialsDialogButtonData = new PushButtonData("Edit Materials", "Edit Materials", dll, fullClassName + ".MaterialsCommand");
+            PushButtonData materialsButtonData = new PushButtonData("Edit Materials", "Edit Materials", dll, commandsNamespace + ".MaterialsCommand");
             // The command name joins the namespace string above, so the dll must define
             // Torratro.Revit.IndigoExporter.Commands.MaterialsCommand for the click to run.
-            PushButton button1 = panel.AddItem(MaterialsDialogButtonData) as PushButton;
-            button1.ToolTip = "Edit the materials in the project (does not work in Families).";
+            PushButton materialsButton = panel.AddItem(materialsButtonData) as PushButton;
+            materialsButton.ToolTip = "Edit the materials in the project (does not work in Families).";
             // Builds an absolute file URI from the resources folder, so the PNG must sit in
             // RevigoFiles next to this assembly.
-            Uri Uri1 = new Uri(resources + "\\materials32.png");
-            BitmapImage pb1 = new BitmapImage(Uri1);
-            button1.LargeImage = pb1;
+            Uri materialsImageUri = new Uri(resourcesDirectory + "\\materials32.png");
+            BitmapImage materialsImage = new BitmapImage(materialsImageUri);
+            materialsButton.LargeImage = materialsImage;
             // The same bitmap serves as both the large and the small icon.
-            button1.Image = pb1;
+            materialsButton.Image = materialsImage;
 
             //Add buttons
-            PushButtonData MaterialInspectorButtonData = new PushButtonData("Material Inspector", "Material Inspector", dll, fullClassName + ".MaterialInspectorCommand");
-            PushButton button2 = panel.AddItem(MaterialInspectorButtonData) as PushButton;
-            button2.ToolTip = "Show all materials applied to the selected Element(s) (does not work in Families).";
-            Uri Uri2 = new Uri(resources + "\\materialinspector32.png");
-            BitmapImage pb2 = new BitmapImage(Uri2);
-            button2.LargeImage = pb2;
-            button2.Image = pb2;
+            PushButtonData inspectorButtonData = new PushButtonData("Material Inspector", "Material Inspector", dll, commandsNamespace + ".MaterialInspectorCommand");
+            PushButton inspectorButton = panel.AddItem(inspectorButtonData) as PushButton;
+            inspectorButton.ToolTip = "Show all materials applied to the selected Element(s) (does not work in Families).";
+            Uri inspectorImageUri = new Uri(resourcesDirectory + "\\materialinspector32.png");
+            BitmapImage inspectorImage = new BitmapImage(inspectorImageUri);
+            inspectorButton.LargeImage = inspectorImage;
+            inspectorButton.Image = inspectorImage;
 
             //Add seperator
             panel.AddSeparator();
 
             //Add buttons
-            PushButtonData SettingsButtonData = new PushButtonData("Edit Render Settings", "Edit Render Settings", dll, fullClassName + ".SettingsCommand");
-            PushButton button3 = panel.AddItem(SettingsButtonData) as PushButton;
-            button3.ToolTip = "Edit the render settings of a project file (does not work in Families).";
-            Uri Uri3 = new Uri(resources + "\\rendersettings32.png");
-            BitmapImage pb3 = new BitmapImage(Uri3);
-            button3.LargeImage = pb3;
-            button3.Image = pb3;
+            PushButtonData settingsButtonData = new PushButtonData("Edit Render Settings", "Edit Render Settings", dll, commandsNamespace + ".SettingsCommand");
+            PushButton settingsButton = panel.AddItem(settingsButtonData) as PushButton;
+            settingsButton.ToolTip = "Edit the render settings of a project file (does not work in Families).";
+            Uri settingsImageUri = new Uri(resourcesDirectory + "\\rendersettings32.png");
+            BitmapImage settingsImage = new BitmapImage(settingsImageUri);
+            settingsButton.LargeImage = settingsImage;
+            settingsButton.Image = settingsImage;
 
             //Add seperator
             panel.AddSeparator();
 
             //Add buttons
-            PushButtonData IndigoRenderButtonData = new PushButtonData("Render with Indigo", "Render with Indigo", dll, fullClassName + ".RenderCommand");
-            PushButton button4 = panel.AddItem(IndigoRenderButtonData) as PushButton;
-            button4.ToolTip = "Render the current Project with Indigo Renderer (does not work in Families).";
-            Uri Uri4 = new Uri(resources + "\\indigo32.png");
-            BitmapImage pb4 = new BitmapImage(Uri4);
-            button4.LargeImage = pb4;
-            button4.Image = pb4;
+            PushButtonData renderButtonData = new PushButtonData("Render with Indigo", "Render with Indigo", dll, commandsNamespace + ".RenderCommand");
+            PushButton renderButton = panel.AddItem(renderButtonData) as PushButton;
+            renderButton.ToolTip = "Render the current Project with Indigo Renderer (does not work in Families).";
+            Uri renderImageUri = new Uri(resourcesDirectory + "\\indigo32.png");
+            BitmapImage renderImage = new BitmapImage(renderImageUri);
+            renderButton.LargeImage = renderImage;
+            renderButton.Image = renderImage;
 
             // Returning Succeeded tells Revit the application loaded.
             return Result.Succeeded;
