@@ -25,10 +25,10 @@ namespace Torratro.Revit.IndigoExporter.Utils
         public static void DeleteDirectoryAndCreate(string directory)
         {
             int numAttempts = 5;
-            int numFailures = 0;
+            int numTries = 0;
 
             //Delete output directory if it exists already
-            while (Directory.Exists(directory) && numFailures < numAttempts)
+            while (Directory.Exists(directory) && numTries < numAttempts)
             {
                 try
                 {
@@ -40,7 +40,7 @@ namespace Torratro.Revit.IndigoExporter.Utils
                 }
                 // Counts every attempt, successful or not, so a directory still present after five
                 // tries ends the loop; one that goes after the third try stops the loop at three.
-                numFailures++;
+                numTries++;
             }
             // Throw exception if we still haven't deleted the directory for some reason.
             if (Directory.Exists(directory))
