@@ -41,7 +41,7 @@ namespace Torratro.Revit.IndigoExporter
             QueryPerformanceCounter(out endTime);
             // Seconds since the last start; e.g. 3,000,000 ticks at a frequency of 1,000,000 gives
             // 3.0.
-            return (double)(endTime - startTime) / (double)freq;
+            return (double)(endTime - startTime) / freq;
         }
     }
 }

@@ -7,8 +7,9 @@ namespace Torratro.Revit.IndigoExporter
     /// <summary>
     /// One tone mapping scheme; each implementation writes exactly one tonemapping element and
     /// names itself via GetTMType.
+    /// Implementations write their own XML element directly to the supplied writer.
     /// </summary>
-    public partial interface Tonemapping
+    public interface Tonemapping
     {
         string GetTMType();
 

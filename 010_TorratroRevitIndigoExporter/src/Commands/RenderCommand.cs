@@ -72,7 +72,7 @@ namespace Torratro.Revit.IndigoExporter.Commands
                 if (allViews.Size == 0)
                 {
                     progForm.Close();
-                    System.Windows.Forms.MessageBox.Show(
+                    MessageBox.Show(
                         "No 3D views found in the Document.");
                     return Result.Failed;
                 }
@@ -113,12 +113,12 @@ namespace Torratro.Revit.IndigoExporter.Commands
                 //start export process, start indigo
                 string indigoPath = RevigoUtils.GetIndigoPath() + "\\indigo.exe";
                 // Below-normal priority keeps Revit responsive while the renderer runs.
-                string networkText = "\"" + tempPath + "scene.igs\" --thread_priority belownormal";
+                string arguments = "\"" + tempPath + "scene.igs\" --thread_priority belownormal";
 
                 if (settings.useNetwork)
-                    networkText += " -n wm";
+                    arguments += " -n wm";
                 
-                ProcessStartInfo info = new ProcessStartInfo(indigoPath, networkText);
+                ProcessStartInfo info = new ProcessStartInfo(indigoPath, arguments);
                 // Fire and forget: the command returns without waiting for the renderer.
                 Process.Start(info);
                 progForm.Close();

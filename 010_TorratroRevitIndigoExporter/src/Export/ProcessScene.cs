@@ -79,20 +79,20 @@ namespace Torratro.Revit.IndigoExporter.Export
 
 			//export materials
 			prgFrm.SetProgress(20, "Exporting Materials...");
-			MaterialExport mex = new MaterialExport();
+			MaterialExport materialExport = new MaterialExport();
 			// exportPath is joined to file names with no separator, so it must end with a path
 			// separator.
-			mex.exportMaterials(iter, mDb, exportPath + "materials.igs", revigoPath, settings);
+			materialExport.exportMaterials(iter, mDb, exportPath + "materials.igs", revigoPath, settings);
 
 			//export scene settings
 			prgFrm.SetProgress(30, "Exporting Settings...");
-			SettingsExport sex = new SettingsExport();
-			sex.exportSettings(selectedView, exportPath + "settings.igs", settings);
+			SettingsExport settingsExport = new SettingsExport();
+			settingsExport.exportSettings(selectedView, exportPath + "settings.igs", settings);
 
 			//export geometric objects
 			prgFrm.SetProgress(50, "Exporting Meshes...");
-			MeshExporter mshex = new MeshExporter();
-			mshex.ExportMeshes(selectedView, exportPath, exportPath + "meshes.igs", mDb, settings);
+			MeshExporter meshExporter = new MeshExporter();
+			meshExporter.ExportMeshes(selectedView, exportPath, exportPath + "meshes.igs", mDb, settings);
 
 			List<String> xmlfiles = new List<String>();
 
@@ -125,15 +125,15 @@ namespace Torratro.Revit.IndigoExporter.Export
 
 					if (cat.get_AllowsVisibilityControl(v3))
 					{
-						int idd = cat.Id.IntegerValue;
+						int categoryId = cat.Id.IntegerValue;
 
 						// Only the lighting fixtures category stays visible, so that lights.fbx
 						// holds just the fixtures.
-						if (idd == (int)(BuiltInCategory.OST_LightingFixtures))
+						if (categoryId == (int)(BuiltInCategory.OST_LightingFixtures))
 						{
 							v3.setVisibility(cat, true);
 						}
-						else if (cat.Parent != null && idd == (int)BuiltInCategory.OST_LightingFixtures)
+						else if (cat.Parent != null && categoryId == (int)BuiltInCategory.OST_LightingFixtures)
 						{
 							v3.setVisibility(cat, true);
 						}
@@ -260,9 +260,9 @@ namespace Torratro.Revit.IndigoExporter.Export
 
 		private void ExportLightFixturesIES (UIApplication app, String exportPath)
 		{
-			TextWriter lfxml = new StreamWriter(exportPath + "lightFixtures.xml", false);
+			TextWriter fixturesWriter = new StreamWriter(exportPath + "lightFixtures.xml", false);
 
-			lfxml.WriteLine("<lights>");
+			fixturesWriter.WriteLine("<lights>");
 
 			FamilySymbolSet fsSet = app.ActiveUIDocument.Document.LightingFixtureTypes;
 			FamilySymbolSetIterator fsIter = fsSet.ForwardIterator();
@@ -272,30 +272,30 @@ namespace Torratro.Revit.IndigoExporter.Export
 				RevigoUtils.HandleUIEvents();
 				FamilySymbol fs = fsIter.Current as FamilySymbol;
 
-				lfxml.WriteLine("<light_source>");
+				fixturesWriter.WriteLine("<light_source>");
 
 				// Names are wrapped in CDATA, so markup characters in them are not parsed.
-				lfxml.WriteLine("<light_name>" + MaterialClasses.MaterialExportHelpers.convertMaterialName(fs.Name) + "</light_name>");
-				lfxml.WriteLine("<light_family_name>" + MaterialClasses.MaterialExportHelpers.convertMaterialName(fs.Family.Name) + "</light_family_name>");
+				fixturesWriter.WriteLine("<light_name>" + MaterialClasses.MaterialExportHelpers.convertMaterialName(fs.Name) + "</light_name>");
+				fixturesWriter.WriteLine("<light_family_name>" + MaterialClasses.MaterialExportHelpers.convertMaterialName(fs.Family.Name) + "</light_family_name>");
 
 				// These defaults are used when the type has no flux or colour-temperature
 				// parameter.
 				double LFSourceLumenFlux = 3000;
 				double LFSourceColourTemp = 6500;
 
-				Parameter parT = fs.get_Parameter(BuiltInParameter.FBX_LIGHT_INITIAL_COLOR_TEMPERATURE);
-				if (parT != null)
+				Parameter parameter = fs.get_Parameter(BuiltInParameter.FBX_LIGHT_INITIAL_COLOR_TEMPERATURE);
+				if (parameter != null)
 				{
-					LFSourceColourTemp = parT.AsDouble();
+					LFSourceColourTemp = parameter.AsDouble();
 				}
-				lfxml.WriteLine("<light_temp>" + LFSourceColourTemp + "</light_temp>");
+				fixturesWriter.WriteLine("<light_temp>" + LFSourceColourTemp + "</light_temp>");
 
-				parT = fs.get_Parameter(BuiltInParameter.FBX_LIGHT_LIMUNOUS_FLUX);
-				if (parT != null)
+				parameter = fs.get_Parameter(BuiltInParameter.FBX_LIGHT_LIMUNOUS_FLUX);
+				if (parameter != null)
 				{
-					LFSourceLumenFlux = parT.AsDouble();
+					LFSourceLumenFlux = parameter.AsDouble();
 				}
-				lfxml.WriteLine("<light_luminous_flux>" + LFSourceLumenFlux + "</light_luminous_flux>");
+				fixturesWriter.WriteLine("<light_luminous_flux>" + LFSourceLumenFlux + "</light_luminous_flux>");
 
 				//get colour
 				int r = 255;
@@ -303,10 +303,10 @@ namespace Torratro.Revit.IndigoExporter.Export
 				int b = 255;
 
 
-				parT = fs.get_Parameter(BuiltInParameter.FBX_LIGHT_COLOR_FILTER);
-				if (parT != null)
+				parameter = fs.get_Parameter(BuiltInParameter.FBX_LIGHT_COLOR_FILTER);
+				if (parameter != null)
 				{
-					int tint = parT.AsInteger();
+					int tint = parameter.AsInteger();
 
 					// The packed colour keeps red in the low byte, green in the next byte and blue
 					// in the third. For example, 0x0080FF gives r=255, g=128, b=0, written as "1
@@ -315,21 +315,21 @@ namespace Torratro.Revit.IndigoExporter.Export
 					g = (tint & 0xFF00) >> 8;
 					b = (tint & 0xFF0000) >> 16;
 				}
-				lfxml.WriteLine("<colour_filter>" + (r / 255.0) + " " + (g / 255.0) + " " + (b / 255.0) + "</colour_filter>");
+				fixturesWriter.WriteLine("<colour_filter>" + (r / 255.0) + " " + (g / 255.0) + " " + (b / 255.0) + "</colour_filter>");
 
 
-				parT = fs.get_Parameter(BuiltInParameter.FBX_LIGHT_PHOTOMETRIC_FILE);
-				if (parT != null)
+				parameter = fs.get_Parameter(BuiltInParameter.FBX_LIGHT_PHOTOMETRIC_FILE);
+				if (parameter != null)
 				{
-					String iesName = parT.AsString();
-					parT = fs.get_Parameter(BuiltInParameter.FBX_LIGHT_PHOTOMETRIC_FILE_CACHE);
+					String iesName = parameter.AsString();
+					parameter = fs.get_Parameter(BuiltInParameter.FBX_LIGHT_PHOTOMETRIC_FILE_CACHE);
 
 					// An IES file is written, and <ies_path> emitted, only when the cache holds
 					// text. Otherwise the fixture keeps just its name, temperature, flux and
 					// colour.
-					if (parT != null && !String.IsNullOrEmpty(parT.AsString()))
+					if (parameter != null && !String.IsNullOrEmpty(parameter.AsString()))
 					{
-						String iesCont = parT.AsString();
+						String iesCont = parameter.AsString();
 						// This converts the UTF-16 bytes of the cached text to ASCII, so the file
 						// holds one byte per character.
 						byte[] utf16Bytes = Encoding.Unicode.GetBytes(iesCont);
@@ -337,15 +337,15 @@ namespace Torratro.Revit.IndigoExporter.Export
 						TextWriter iesFile = new StreamWriter(exportPath + iesName, false, Encoding.ASCII);
 						iesFile.WriteLine(iesCont);
 						iesFile.Close();
-						lfxml.WriteLine("<ies_path>" + iesName + "</ies_path>");
+						fixturesWriter.WriteLine("<ies_path>" + iesName + "</ies_path>");
 					}
 				}
 
-				lfxml.WriteLine("</light_source>");
+				fixturesWriter.WriteLine("</light_source>");
 			}
 
-			lfxml.WriteLine("</lights>");
-			lfxml.Close();
+			fixturesWriter.WriteLine("</lights>");
+			fixturesWriter.Close();
 		}
 	}
 }
