@@ -72,14 +72,14 @@ namespace Torratro.Revit.IndigoExporter.Export
             ExportLightFixturesIES(Torratro.Revit.IndigoExporter.Commands.RenderCommand.CommandData.Application,exportPath);
 
             prgFrm.SetProgress(20, "Exporting Materials...");
-            MaterialExport me = new MaterialExport();
-            me.exportMaterials(itr, mDb, exportPath + "materials.igs", revigoPath, settings);
+            MaterialExport materialExport = new MaterialExport();
+            materialExport.exportMaterials(itr, mDb, exportPath + "materials.igs", revigoPath, settings);
 
             //create settings file
             //-------------------------------------------------------------------
             prgFrm.SetProgress(30, "Exporting Settings...");
-            SettingsExport se = new SettingsExport();
-            se.exportSettings(selectedView, exportPath + "settings.igs", settings);
+            SettingsExport settingsExport = new SettingsExport();
+            settingsExport.exportSettings(selectedView, exportPath + "settings.igs", settings);
 
             prgFrm.SetProgress(50, "Exporting Meshes...");
             MeshExporter meshExporter = new MeshExporter();

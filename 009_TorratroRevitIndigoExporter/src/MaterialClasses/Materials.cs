@@ -177,7 +177,7 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 			// first and gets 0, so bump is 0 or 1.
 			int texturesUsed = 0;
 
-			String str1;
+			String opaqueXml;
 			String base_name;
 			if(Translucency > 0)
 			{
@@ -222,7 +222,7 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 					m.bump = new TextureWavelengthIndependent(texturesUsed ++);
 				}
 
-				str1 = m.XML();
+				opaqueXml = m.XML();
 			}
 			else
 			{
@@ -256,7 +256,7 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 					m.bump = new TextureWavelengthIndependent(texturesUsed++);
 				}
 
-				str1 = m.XML();
+				opaqueXml = m.XML();
 			}
 	
 			if(Translucency > 0.0)
@@ -300,10 +300,10 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 				// Translucency is given in percent; 25 gives a blend weight of 0.25.
 				blend.blend = new ConstantWavelengthIndependent(Translucency / 100.0f);
 
-				return str1 + m.XML() + blend.XML();
+				return opaqueXml + m.XML() + blend.XML();
 			}
 
-			return str1;
+			return opaqueXml;
 		}
 
 		public RevigoMatteMaterial(string name_)
