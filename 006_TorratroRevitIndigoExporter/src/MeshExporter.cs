@@ -351,7 +351,7 @@ namespace Torratro.Revit.IndigoExporter
 					if (gObj == null)
 						continue;
 					
-					if ((gObj as Autodesk.Revit.DB.GeometryObject).Visibility == Autodesk.Revit.DB.Visibility.NotVisible)
+					if (gObj.Visibility == Autodesk.Revit.DB.Visibility.NotVisible)
 						continue;
 
 					if (gObj.GetType().Name == "GeometryInstance")

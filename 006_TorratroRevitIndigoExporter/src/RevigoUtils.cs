@@ -424,8 +424,8 @@ namespace Torratro.Revit.IndigoExporter
 			}
 
 			// Set the parameter into the ProjectInformation in this project.
-			Element pie = doc.ProjectInformation;
-			if(pie == null) 
+			Element projectInfo = doc.ProjectInformation;
+			if(projectInfo == null) 
 			{ 
 				message = "No project info elem found. Aborting command..."; 
 				return false; 
@@ -433,7 +433,7 @@ namespace Torratro.Revit.IndigoExporter
 			
 			// Looks the parameter up by name on the project-information element; the value is
 			// written only when that lookup succeeds, and true is returned either way.
-			Parameter p = pie.get_Parameter( paramName );
+			Parameter p = projectInfo.get_Parameter( paramName );
 			if(p != null)
 			{
 				p.Set(value);
@@ -458,8 +458,8 @@ namespace Torratro.Revit.IndigoExporter
 			}
 
 			// Get the parameter from the ProjectInformation in this project.
-			Element pie = doc.ProjectInformation;
-			if(pie == null) 
+			Element projectInfo = doc.ProjectInformation;
+			if(projectInfo == null) 
 			{ 
 				message = "No project info elem found. Aborting command..."; 
 				return "";
@@ -467,7 +467,7 @@ namespace Torratro.Revit.IndigoExporter
 			
 			try
 			{
-				Parameter p = pie.get_Parameter( paramName );
+				Parameter p = projectInfo.get_Parameter( paramName );
 				// A missing parameter leaves p null, and the resulting exception is caught below
 				// like the no-value case, so both return an empty string with message set.
 				if(!p.HasValue)
@@ -559,12 +559,12 @@ namespace Torratro.Revit.IndigoExporter
 		/// </summary>
 		public static DefinitionFile GetSharedParamsFile(Autodesk.Revit.ApplicationServices.Application app)
 		{
-			string spfn;
+			string sharedParamsFileName;
 			try
 			{
 				// Reading the filename can throw; that is reported and null is returned, so
 				// setPerDocParameter stops with its own message.
-				spfn = app.SharedParametersFilename;
+				sharedParamsFileName = app.SharedParametersFilename;
 			}
 			catch(Exception e)
 			{
@@ -574,7 +574,7 @@ namespace Torratro.Revit.IndigoExporter
 
 			// With no usable file configured, an empty file is created at the fixed path,
 			// truncating any file already there, and Revit is pointed at it before opening.
-			if(spfn.Length == 0 || false == System.IO.File.Exists(spfn))
+			if(sharedParamsFileName.Length == 0 || false == System.IO.File.Exists(sharedParamsFileName))
 			{
 				string tmpFileName = RevigoConstants.Shared_Param_File_Path;
 				
@@ -584,7 +584,7 @@ namespace Torratro.Revit.IndigoExporter
 			
 				// Do this FIRST then give it a file name.
 				app.SharedParametersFilename = tmpFileName;
-				spfn = app.SharedParametersFilename;
+				sharedParamsFileName = app.SharedParametersFilename;
 			}
 			
 			try

@@ -174,7 +174,7 @@ namespace Torratro.Revit.IndigoExporter.Commands
 			}
 
 			// Iterate over each element
-			ElementSetIterator esiter = ( elementsSelected as ElementSet ).ForwardIterator();
+			ElementSetIterator esiter = elementsSelected.ForwardIterator();
 
 		  try
 		  {

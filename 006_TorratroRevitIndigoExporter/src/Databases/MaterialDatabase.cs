@@ -72,10 +72,9 @@ namespace Torratro.Revit.IndigoExporter.Databases {
             bf.Serialize(mems, list);
 
             mems.Position = 0;
-            long nlen = mems.Length;
-            int nLen2 = (int)nlen;
-            byte[] serialblob = new byte[nLen2];
-            mems.Read(serialblob, 0, nLen2);
+            int length = (int)mems.Length;
+            byte[] serialblob = new byte[length];
+            mems.Read(serialblob, 0, length);
 
             string base64string = Convert.ToBase64String(serialblob);
 

@@ -50,7 +50,7 @@ namespace Torratro.Revit.IndigoExporter.Databases {
         /// <returns></returns>
         public static RevigoRenderSettingsV2 DeserializeSettingsDatabase(ExternalCommandData commandData) {
             string errorMsg = "";
-            string matwrap = RevigoUtils.getPerDocParameter("RevigoSettings", commandData, ref errorMsg);
+            string serializedSettings = RevigoUtils.getPerDocParameter("RevigoSettings", commandData, ref errorMsg);
             string versionstr = RevigoUtils.getPerDocParameter("RevigoSettingsVersion", commandData, ref errorMsg);
 
             RevigoRenderSettingsV2 retSettings = null;
@@ -61,13 +61,13 @@ namespace Torratro.Revit.IndigoExporter.Databases {
             if (versionstr.Length == 0) {
                 // An empty version string marks v1 data. The result is still a V2 object, holding
                 // all defaults when the v1 read failed, because the V2 constructor accepts null.
-                RevigoRenderSettings settingsV1 = DeserializeAnyVersion<RevigoRenderSettings>(versionstr, matwrap);
+                RevigoRenderSettings settingsV1 = DeserializeAnyVersion<RevigoRenderSettings>(versionstr, serializedSettings);
                 retSettings = new RevigoRenderSettingsV2(settingsV1);
             }
             // else, if this is v2, set version properly
             else if (versionstr == "2") {
                 // A failed v2 read gives null, and so does any version other than empty or "2".
-                retSettings = DeserializeAnyVersion<RevigoRenderSettingsV2>(versionstr, matwrap);
+                retSettings = DeserializeAnyVersion<RevigoRenderSettingsV2>(versionstr, serializedSettings);
             }
 
             return retSettings;
@@ -89,10 +89,9 @@ namespace Torratro.Revit.IndigoExporter.Databases {
             // Rewinds the stream so Read copies the serialised bytes from the start into
             // serialblob.
             mems.Position = 0;
-            long nlen = mems.Length;
-            int nLen2 = (int)nlen;
-            byte[] serialblob = new byte[nLen2];
-            mems.Read(serialblob, 0, nLen2);
+            int length = (int)mems.Length;
+            byte[] serialblob = new byte[length];
+            mems.Read(serialblob, 0, length);
 
             string base64string = Convert.ToBase64String(serialblob);
 

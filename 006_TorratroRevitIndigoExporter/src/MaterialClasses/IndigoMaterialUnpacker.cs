@@ -98,8 +98,8 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 				}
 
 				// Now find the subdirectory and open the xml file
-				DirectoryInfo m_dinfo = new DirectoryInfo(unpackedPath);
-				foreach(FileInfo file in m_dinfo.GetFiles())
+				DirectoryInfo unpackedDirectory = new DirectoryInfo(unpackedPath);
+				foreach(FileInfo file in unpackedDirectory.GetFiles())
 				{
 					if(file.Extension == ".igm")
 					{
