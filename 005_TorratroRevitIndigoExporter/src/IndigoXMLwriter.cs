@@ -194,8 +194,8 @@ namespace Torratro.Revit.IndigoExporter
 				{
 					// Orthographic sensor width is the outline width times the view scale,
 					// converted from feet to metres.
-					double Xvsize = (bounding_rect.Max.U - bounding_rect.Min.U) * view.Scale * RevigoConstants.FeetToMeters;
-					this.mTextWriter.WriteLine("\t\t<sensor_width>" + Xvsize.ToString() + "</sensor_width>");
+					double sensorWidth = (bounding_rect.Max.U - bounding_rect.Min.U) * view.Scale * RevigoConstants.FeetToMeters;
+					this.mTextWriter.WriteLine("\t\t<sensor_width>" + sensorWidth.ToString() + "</sensor_width>");
 				}
 			}
 			

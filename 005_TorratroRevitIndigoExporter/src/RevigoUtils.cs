@@ -204,9 +204,9 @@ namespace Torratro.Revit.IndigoExporter
 
             // A built-in category's id equals the integer value of its BuiltInCategory member, so
             // comparing the integers identifies the category.
-            int bicatid = cat.Id.IntegerValue;
+            int categoryId = cat.Id.IntegerValue;
 
-            if ((int)bcat == bicatid)
+            if ((int)bcat == categoryId)
                 return true;
 
             return false;

@@ -257,22 +257,22 @@ namespace Torratro.Revit.IndigoExporter.Export
 			TextWriter lightsWriter = new StreamWriter(exportPath + "lightFixtures.xml", false);
 			lightsWriter.WriteLine("<lights>");
 			
-			FamilySymbolSet fxtures = app.ActiveUIDocument.Document.LightingFixtureTypes;
+			FamilySymbolSet fixtures = app.ActiveUIDocument.Document.LightingFixtureTypes;
 			
-			FamilySymbolSetIterator fxtures_it = fxtures.ForwardIterator();
+			FamilySymbolSetIterator fixtures_it = fixtures.ForwardIterator();
 			
-			while(fxtures_it.MoveNext())	// Iterate while we find a value
+			while(fixtures_it.MoveNext())	// Iterate while we find a value
 			{
 				RevigoUtils.HandleUIEvents();
 				
-				FamilySymbol fxture = fxtures_it.Current as FamilySymbol;
+				FamilySymbol fixture = fixtures_it.Current as FamilySymbol;
 				lightsWriter.WriteLine("<light_source>");
 				
 				//Light name
-				lightsWriter.WriteLine("<light_name>" + Utils.SerialisationUtils.serialiseStringXml(fxture.Name) + "</light_name>");
+				lightsWriter.WriteLine("<light_name>" + Utils.SerialisationUtils.serialiseStringXml(fixture.Name) + "</light_name>");
 				
 				//FamilyName
-				lightsWriter.WriteLine("<light_family_name>" + Utils.SerialisationUtils.serialiseStringXml(fxture.Family.Name) + "</light_family_name>");
+				lightsWriter.WriteLine("<light_family_name>" + Utils.SerialisationUtils.serialiseStringXml(fixture.Family.Name) + "</light_family_name>");
 				
 				// Defaults used when the type lacks the temperature or the luminous flux
 				// parameter.
@@ -280,7 +280,7 @@ namespace Torratro.Revit.IndigoExporter.Export
 				double light_temperature = 6500;
 				
 				//Light Temperature
-				Parameter temp_param = fxture.get_Parameter(BuiltInParameter.LIGHT_TEMPERATURE);
+				Parameter temp_param = fixture.get_Parameter(BuiltInParameter.LIGHT_TEMPERATURE);
 				if(temp_param != null)
 				{
 					light_temperature = temp_param.AsDouble();
@@ -288,7 +288,7 @@ namespace Torratro.Revit.IndigoExporter.Export
 				lightsWriter.WriteLine("<light_temp>" + light_temperature + "</light_temp>");
 
 				//Luminous Flux
-				Parameter luminous_flux_param = fxture.get_Parameter(BuiltInParameter.LIGHT_LUMINOUS_FLUX);
+				Parameter luminous_flux_param = fixture.get_Parameter(BuiltInParameter.LIGHT_LUMINOUS_FLUX);
 				if(luminous_flux_param != null)
 				{
 					light_luminous_flux = luminous_flux_param.AsDouble();
@@ -299,7 +299,7 @@ namespace Torratro.Revit.IndigoExporter.Export
 				int r = 0xff;
 				int g = 0xff;
 				int b = 0xff;
-				Parameter colour_param = fxture.get_Parameter(BuiltInParameter.LIGHT_TEXTURE_COLOR);
+				Parameter colour_param = fixture.get_Parameter(BuiltInParameter.LIGHT_TEXTURE_COLOR);
 				if(colour_param != null)
 				{
 					// The low byte is red, then green, then blue. Example: 0x0080FF gives r 255, g
@@ -314,7 +314,7 @@ namespace Torratro.Revit.IndigoExporter.Export
 				lightsWriter.WriteLine("<colour_filter>" + (r/255.0) + " " + (g/255.0) + " " + (b/255.0) + "</colour_filter>");
 				
 				//Is there an ies profile?
-				Parameter light_ies_param = fxture.get_Parameter(BuiltInParameter.LIGHT_IES_FILE);
+				Parameter light_ies_param = fixture.get_Parameter(BuiltInParameter.LIGHT_IES_FILE);
 				if(light_ies_param != null)
 				{
 				 	string ies_file_name = light_ies_param.AsString();
@@ -324,7 +324,7 @@ namespace Torratro.Revit.IndigoExporter.Export
 				 	if(ies_file_name != null)
 				 	{
 				 		//This is the IES profile data
-				 		Parameter light_ies_data_param = fxture.get_Parameter(BuiltInParameter.LIGHT_IES_DATA);
+				 		Parameter light_ies_data_param = fixture.get_Parameter(BuiltInParameter.LIGHT_IES_DATA);
 				 		if(light_ies_data_param != null)
 				 		{
 				 			string light_ies_data = light_ies_data_param.AsString();

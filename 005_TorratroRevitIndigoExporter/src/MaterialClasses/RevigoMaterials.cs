@@ -20,7 +20,7 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 		public override string GetIndigoXML(ref UIDCounter uidCounter)
 		{
 			float ratio = (ExternalMaterialAspectRatio < 0.001) ? 0.7501876f : 1.0f / ExternalMaterialAspectRatio;
-			float pss = 1.0f / ExternalMaterialSampleWidth;
+			float uvScale = 1.0f / ExternalMaterialSampleWidth;
 
 			// bear in mind that the external material must be either indigo material xml format file (preferred) or
 			// standard version 1 collada file (already checked upon file selection in the Materials browser)
@@ -81,8 +81,8 @@ namespace Torratro.Revit.IndigoExporter.MaterialClasses
 											System.Xml.XmlElement snode = doc.CreateElement("tex_coord_generation");
 											string xmlcontent = "<uv>";
 											xmlcontent += "<matrix>";
-											xmlcontent += pss + " 0 ";
-											xmlcontent += "0 " + (pss*ratio);
+											xmlcontent += uvScale + " 0 ";
+											xmlcontent += "0 " + (uvScale*ratio);
 											xmlcontent += "</matrix>";
 											xmlcontent += "</uv>";
 
