@@ -543,7 +543,7 @@ namespace Torratro.Revit.IndigoExporter
 	  		DialogResult r = MessageBox.Show( msg, Caption, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Question);
 			// Logs which button closed the dialog, then hands the raw result back so the caller
 			// can tell Yes, No and Cancel apart.
-			Debug.WriteLine(((object)r).ToString());
+			Debug.WriteLine(r.ToString());
 
 			return r;
 		}

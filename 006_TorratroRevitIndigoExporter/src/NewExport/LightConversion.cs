@@ -257,7 +257,7 @@ namespace Torratro.Revit.IndigoExporter.NewExport
 					if (iesProfile != null)
 					{
 						// With an IES profile a sphere can't be used, so a small plane is used instead.
-						lightMesh = MeshUtils.CreatePlaneMesh(RevigoConstants.Export_Temp_Dir, meshName, (float)0.01, (float)0.01, light_mat_uid, ref uid_counter);
+						lightMesh = MeshUtils.CreatePlaneMesh(RevigoConstants.Export_Temp_Dir, meshName, 0.01f, 0.01f, light_mat_uid, ref uid_counter);
 					}
 					else
 					{
