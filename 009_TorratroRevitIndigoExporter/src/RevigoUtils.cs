@@ -576,12 +576,12 @@ namespace Torratro.Revit.IndigoExporter
         internal static UV GetSceenResolutionForView(View3D v)
         {
             BoundingBoxUV bbox = v.Outline;
-            double ar = GetAspectRatioForView(v);
+            double aspectRatio = GetAspectRatioForView(v);
 
             // The width is fixed at 1024 and the height follows the aspect ratio, so a ratio of 2
             // gives 1024 by 512.
             double x = 1024;
-            double y = (double)x / (double)ar;
+            double y = x / aspectRatio;
 
             return new UV(x, y);
         }
