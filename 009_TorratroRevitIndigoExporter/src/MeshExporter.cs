@@ -296,27 +296,27 @@ namespace Torratro.Revit.IndigoExporter
 								
 								// Nine doubles per triangle: three vertices × XYZ, each turned
 								// from feet to meters (10 ft → 3.048 m).
-								double[] quad_verts = new double[m.NumTriangles * 9];
+								double[] triangle_verts = new double[m.NumTriangles * 9];
 
 								for (uint tindex = 0; tindex < m.NumTriangles; tindex++)
 								{
 									MeshTriangle t = m.get_Triangle((int)tindex);
 
-									quad_verts[tindex * 9 + 0] = t.get_Vertex(0).X * RevigoConstants.FeetToMeters;
-									quad_verts[tindex * 9 + 1] = t.get_Vertex(0).Y * RevigoConstants.FeetToMeters;
-									quad_verts[tindex * 9 + 2] = t.get_Vertex(0).Z * RevigoConstants.FeetToMeters;
+									triangle_verts[tindex * 9 + 0] = t.get_Vertex(0).X * RevigoConstants.FeetToMeters;
+									triangle_verts[tindex * 9 + 1] = t.get_Vertex(0).Y * RevigoConstants.FeetToMeters;
+									triangle_verts[tindex * 9 + 2] = t.get_Vertex(0).Z * RevigoConstants.FeetToMeters;
 									
-									quad_verts[tindex * 9 + 3] = t.get_Vertex(1).X * RevigoConstants.FeetToMeters;
-									quad_verts[tindex * 9 + 4] = t.get_Vertex(1).Y * RevigoConstants.FeetToMeters;
-									quad_verts[tindex * 9 + 5] = t.get_Vertex(1).Z * RevigoConstants.FeetToMeters;
+									triangle_verts[tindex * 9 + 3] = t.get_Vertex(1).X * RevigoConstants.FeetToMeters;
+									triangle_verts[tindex * 9 + 4] = t.get_Vertex(1).Y * RevigoConstants.FeetToMeters;
+									triangle_verts[tindex * 9 + 5] = t.get_Vertex(1).Z * RevigoConstants.FeetToMeters;
 
-									quad_verts[tindex * 9 + 6] = t.get_Vertex(2).X * RevigoConstants.FeetToMeters;
-									quad_verts[tindex * 9 + 7] = t.get_Vertex(2).Y * RevigoConstants.FeetToMeters;
-									quad_verts[tindex * 9 + 8] = t.get_Vertex(2).Z * RevigoConstants.FeetToMeters;
+									triangle_verts[tindex * 9 + 6] = t.get_Vertex(2).X * RevigoConstants.FeetToMeters;
+									triangle_verts[tindex * 9 + 7] = t.get_Vertex(2).Y * RevigoConstants.FeetToMeters;
+									triangle_verts[tindex * 9 + 8] = t.get_Vertex(2).Z * RevigoConstants.FeetToMeters;
 								}
 								
 								// No UV data is passed: an empty array with a count of 0.
-								imesh.addTris(new double[0], 0, quad_verts, (uint)m.NumTriangles, (uint)imat_num);
+								imesh.addTris(new double[0], 0, triangle_verts, (uint)m.NumTriangles, (uint)imat_num);
 
 							}
 						}
@@ -387,28 +387,28 @@ namespace Torratro.Revit.IndigoExporter
 											}
 										}
 											
-										double[] quad_verts = new double[m.NumTriangles * 9];
+										double[] triangle_verts = new double[m.NumTriangles * 9];
 									
 										for (uint tindex = 0; tindex < m.NumTriangles; tindex++)
 										{
 											MeshTriangle t = m.get_Triangle((int)tindex);
 
-											quad_verts[tindex * 9 + 0] = t.get_Vertex(0).X * RevigoConstants.FeetToMeters;
-											quad_verts[tindex * 9 + 1] = t.get_Vertex(0).Y * RevigoConstants.FeetToMeters;
-											quad_verts[tindex * 9 + 2] = t.get_Vertex(0).Z * RevigoConstants.FeetToMeters;
+											triangle_verts[tindex * 9 + 0] = t.get_Vertex(0).X * RevigoConstants.FeetToMeters;
+											triangle_verts[tindex * 9 + 1] = t.get_Vertex(0).Y * RevigoConstants.FeetToMeters;
+											triangle_verts[tindex * 9 + 2] = t.get_Vertex(0).Z * RevigoConstants.FeetToMeters;
 									
-											quad_verts[tindex * 9 + 3] = t.get_Vertex(1).X * RevigoConstants.FeetToMeters;
-											quad_verts[tindex * 9 + 4] = t.get_Vertex(1).Y * RevigoConstants.FeetToMeters;
-											quad_verts[tindex * 9 + 5] = t.get_Vertex(1).Z * RevigoConstants.FeetToMeters;
+											triangle_verts[tindex * 9 + 3] = t.get_Vertex(1).X * RevigoConstants.FeetToMeters;
+											triangle_verts[tindex * 9 + 4] = t.get_Vertex(1).Y * RevigoConstants.FeetToMeters;
+											triangle_verts[tindex * 9 + 5] = t.get_Vertex(1).Z * RevigoConstants.FeetToMeters;
 											
-											quad_verts[tindex * 9 + 6] = t.get_Vertex(2).X * RevigoConstants.FeetToMeters;
-											quad_verts[tindex * 9 + 7] = t.get_Vertex(2).Y * RevigoConstants.FeetToMeters;
-											quad_verts[tindex * 9 + 8] = t.get_Vertex(2).Z * RevigoConstants.FeetToMeters;
+											triangle_verts[tindex * 9 + 6] = t.get_Vertex(2).X * RevigoConstants.FeetToMeters;
+											triangle_verts[tindex * 9 + 7] = t.get_Vertex(2).Y * RevigoConstants.FeetToMeters;
+											triangle_verts[tindex * 9 + 8] = t.get_Vertex(2).Z * RevigoConstants.FeetToMeters;
 										}
 								
 										// A face whose triangulation has no triangles adds
 										// nothing, not even its UV points.
-										if (quad_verts.Length > 0)
+										if (triangle_verts.Length > 0)
 										{
 											Debug.Assert(uv_and_verts.Count % 5 == 0, "uv_and_verts is not a multiple of 5.");
 											Debug.Assert(num_uv_verts == uv_and_verts.Count / 5 ,"uv and verts counts do not match.");
@@ -416,7 +416,7 @@ namespace Torratro.Revit.IndigoExporter
 											double[] uv_and_verts_array = uv_and_verts.ToArray();
 											
 
-											imesh.addTris(uv_and_verts_array, (uint)num_uv_verts, quad_verts, (uint)m.NumTriangles, (uint)imat_num);
+											imesh.addTris(uv_and_verts_array, (uint)num_uv_verts, triangle_verts, (uint)m.NumTriangles, (uint)imat_num);
 										}
 									}
 								}
